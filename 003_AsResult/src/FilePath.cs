@@ -16,24 +16,46 @@ namespace AsResult
         /// </summary>
         public static String path = "inst";
 
+        /// <summary>
+        /// The folder named path, matched ignoring case as Windows does, so that "inst" finds the
+        /// installer's "Inst" folder on any file system.
+        /// </summary>
+        private static String Folder
+        {
+            get
+            {
+                if (Directory.Exists(LogDir))
+                {
+                    foreach (String dir in Directory.GetDirectories(LogDir))
+                    {
+                        if (Path.GetFileName(dir).Equals(path, StringComparison.OrdinalIgnoreCase))
+                        {
+                            return dir;
+                        }
+                    }
+                }
+                return Path.Combine(LogDir, path);
+            }
+        }
+
         public static String ProjectInfoFilePath
         {
-            get { return Path.Combine(LogDir, path, "ProjectInfo.log"); }
+            get { return Path.Combine(Folder, "ProjectInfo.log"); }
         }
 
         public static String ComputerInfoFilePath
         {
-            get { return Path.Combine(LogDir, path, "ComputerInfo.log"); }
+            get { return Path.Combine(Folder, "ComputerInfo.log"); }
         }
 
         public static String ItemInfoFilePath
         {
-            get { return Path.Combine(LogDir, path, "ItemInfo.log"); }
+            get { return Path.Combine(Folder, "ItemInfo.log"); }
         }
 
         public static String ErrorMessageFilePath
         {
-            get { return Path.Combine(LogDir, path, "ErrorMessage.log"); }
+            get { return Path.Combine(Folder, "ErrorMessage.log"); }
         }
     }
 }

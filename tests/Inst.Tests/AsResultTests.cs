@@ -75,7 +75,6 @@ namespace Inst.Tests
         public void ItemPanelShowsTheStageTheInstallerRead()
         {
             AsResult.FilePath.LogDir = VelraVo.FilePath.LogDir;
-            AsResult.FilePath.path = VelraVo.FilePath.MutexName;
             string ini = env.Write("Inst.ini", "[Stage 3]\nAPP_Name=Audio Driver\nAsName=Audio\nAsCmd=setup.exe\n");
             VelraVo.INIReadHandle read = new VelraVo.INIReadHandle();
             read.SetReadInIPath(ini);
