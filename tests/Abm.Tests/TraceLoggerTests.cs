@@ -17,7 +17,7 @@ namespace Abm.Tests
 
             protected override void OnEventSourceCreated(EventSource source)
             {
-                if (source.Name.StartsWith("AbmTest"))
+                if (source.Name.StartsWith("Abm"))
                 {
                     EnableEvents(source, EventLevel.Verbose);
                 }
