@@ -21,11 +21,22 @@ namespace VelraVo
         /// </summary>
         public static int Start(string dirPath, string fileName, string arguments, int timeOut, bool hide, bool wow64Off, bool shell)
         {
-            string filePath = Path.Combine(dirPath, fileName);
+            string filePath = Path.GetFullPath(Path.Combine(dirPath, fileName));
             Log.Append(FilePath.CMDLogFilePath, "ProcessHandle", "Start", "\"" + filePath + "\" " + arguments);
 
             ProcessStartInfo startInfo = new ProcessStartInfo(filePath, arguments);
-            startInfo.WorkingDirectory = dirPath;
+            // Mono splits the arguments as a shell does, where a backslash escapes: doubled, each
+            // one reaches the program as written. It reads the program's path with backslashes as
+            // slashes but can't enter a working folder that has them, so a folder that isn't there
+            // as written leaves the working folder as it is.
+            if (Environment.OSVersion.Platform == PlatformID.Unix)
+            {
+                startInfo.Arguments = arguments.Replace("\\", "\\\\");
+            }
+            if (Directory.Exists(dirPath))
+            {
+                startInfo.WorkingDirectory = Path.GetFullPath(dirPath);
+            }
             startInfo.UseShellExecute = shell;
             if (hide)
             {
