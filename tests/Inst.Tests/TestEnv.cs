@@ -108,7 +108,10 @@ namespace Inst.Tests
         private readonly List<string> createdKeys = new List<string>();
         private readonly List<KeyValuePair<string, string>> addedValues = new List<KeyValuePair<string, string>>();
 
-        public RegistrySeed Set(string keyPath, string name, object value)
+        /// <summary>
+        /// A key that the code under test makes: disposing removes what did not exist before.
+        /// </summary>
+        public RegistrySeed Key(string keyPath)
         {
             RegistryKey machine = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64);
             string[] parts = keyPath.Split('\\');
@@ -124,7 +127,13 @@ namespace Inst.Tests
                     }
                 }
             }
-            using (RegistryKey key = machine.CreateSubKey(keyPath))
+            return this;
+        }
+
+        public RegistrySeed Set(string keyPath, string name, object value)
+        {
+            Key(keyPath);
+            using (RegistryKey key = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64).CreateSubKey(keyPath))
             {
                 if (key.GetValue(name) == null)
                 {
