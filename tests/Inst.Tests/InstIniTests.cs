@@ -75,16 +75,22 @@ namespace Inst.Tests
             Assert.False(new INIProperty_Stage(2, ini, IP, new INIProperty_ScdInst(ini, IP)).StageExist);
         }
 
-        [Fact]
-        public void EnvironmentCheckFollowsPlatformEditionAndInstalledRecord()
+        /// <summary>
+        /// Stage 1 and what its checks take; the flow key goes with TestEnv.
+        /// </summary>
+        private void CheckStage(string stageText, Action<Property_Inst, INIProperty_ScdInst, INIProperty_Stage, Property_Flow> check)
         {
-            INIReadHandle ini = Ini(AudioStage);
+            INIReadHandle ini = Ini(stageText);
             Property_Inst IP = Inst(ini);
             IP.KeyPath = @"SOFTWARE\InstTests\Flow";
             INIProperty_ScdInst SIP = new INIProperty_ScdInst(ini, IP);
-            INIProperty_Stage stage = new INIProperty_Stage(1, ini, IP, SIP);
-            Property_Flow FP = new Property_Flow(IP);
-            try
+            check(IP, SIP, new INIProperty_Stage(1, ini, IP, SIP), new Property_Flow(IP));
+        }
+
+        [Fact]
+        public void EnvironmentCheckFollowsPlatformEditionModelAndInstalledRecord()
+        {
+            CheckStage(AudioStage, (IP, SIP, stage, FP) =>
             {
                 Assert.True(stage.Run_INIStage_Environment_Check(IP, SIP, FP));
 
@@ -105,24 +111,14 @@ namespace Inst.Tests
                 FP.Installed_Vendor = "Realtek";
                 FP.Installed_Type = "Driver";
                 Assert.False(stage.Run_INIStage_Environment_Check(IP, SIP, FP));
-            }
-            finally
-            {
-                FP.DeleteRegistry();
-            }
+            });
         }
 
         [Fact]
         public void HotfixNeedsTheBuildAndAHigherUBR()
         {
-            INIReadHandle ini = Ini("AsType=SCDINST\nSystem_Type=64\nOS_VERSION=Win10\nOS_Edition=Others\nAsName=KB1\nAsCmd=kb.msu\n" +
-                "Type=Hotfix\nOS_Build=19045\nUBR=1300\nVersion_Path=4012345\n");
-            Property_Inst IP = Inst(ini);
-            IP.KeyPath = @"SOFTWARE\InstTests\Flow";
-            INIProperty_ScdInst SIP = new INIProperty_ScdInst(ini, IP);
-            INIProperty_Stage stage = new INIProperty_Stage(1, ini, IP, SIP);
-            Property_Flow FP = new Property_Flow(IP);
-            try
+            CheckStage("AsType=SCDINST\nSystem_Type=64\nOS_VERSION=Win10\nOS_Edition=Others\nAsName=KB1\nAsCmd=kb.msu\n" +
+                "Type=Hotfix\nOS_Build=19045\nUBR=1300\nVersion_Path=4012345\n", (IP, SIP, stage, FP) =>
             {
                 Assert.True(stage.Run_INIStage_Environment_Check(IP, SIP, FP));
                 stage.INI_UBR = "1200";
@@ -130,15 +126,11 @@ namespace Inst.Tests
                 stage.INI_UBR = "1300";
                 stage.INI_OS_Build = "22000";
                 Assert.False(stage.Run_INIStage_Environment_Check(IP, SIP, FP));
-            }
-            finally
-            {
-                FP.DeleteRegistry();
-            }
 
-            env.Write(Path.Combine("DriverCD", "KB1", "kb.msu"), "");
-            Assert.True(stage.Run_INIStage_Data_Check(IP, SIP));
-            Assert.Equal("KB4012345", stage.INI_Version_Path);
+                env.Write(Path.Combine("DriverCD", "KB1", "kb.msu"), "");
+                Assert.True(stage.Run_INIStage_Data_Check(IP, SIP));
+                Assert.Equal("KB4012345", stage.INI_Version_Path);
+            });
         }
 
         [Fact]
