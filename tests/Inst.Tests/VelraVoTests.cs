@@ -98,7 +98,7 @@ namespace Inst.Tests
         }
 
         [Fact]
-        public void ProcessHandleTimesOutAndCanLeaveAProgramRunning()
+        public void ProcessHandleWaitsOrLeavesTheProgramRunning()
         {
             env.Script("slow.sh", "sleep 2\nexit 4");
             ProcessHandle.ExitCode = 0;
