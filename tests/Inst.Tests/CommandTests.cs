@@ -70,5 +70,14 @@ namespace Inst.Tests
             Assert.Empty(Names("Desktop"));
             Assert.Contains("Folder File Count :  0", env.CommonLog);
         }
+
+        [Fact]
+        public void ESupportGoesWithItsLastDriverFolder()
+        {
+            // .NET names the folder C:\eSupport as written; the command processor finds eDriver in it.
+            Directory.CreateDirectory(Path.Combine(env.Dir, @"C:\eSupport", "eDriver", "I386"));
+            InstFunction.DeleteESupportEDriver();
+            Assert.False(Directory.Exists(Path.Combine(env.Dir, @"C:\eSupport")));
+        }
     }
 }
