@@ -28,6 +28,15 @@ namespace VelraVo
         }
 
         /// <summary>
+        /// Whether the trimmed line is the header "[section]", the name matched ignoring case.
+        /// </summary>
+        internal static bool IsSection(string line, string section)
+        {
+            int end = line.IndexOf(']');
+            return (end > 0 ? line.Substring(1, end - 1) : line.Substring(1)).Trim().Equals(section, StringComparison.OrdinalIgnoreCase);
+        }
+
+        /// <summary>
         /// A missing value reads as "". A null key reads the key names of the section, separated
         /// by '\0', so "" means the section is absent or empty.
         /// </summary>
@@ -41,13 +50,11 @@ namespace VelraVo
                 string line = rawLine.Trim();
                 if (line.StartsWith("["))
                 {
-                    int end = line.IndexOf(']');
-                    string name = (end > 0 ? line.Substring(1, end - 1) : line.Substring(1)).Trim();
                     if (sectionFound && inSection)
                     {
                         break;
                     }
-                    inSection = name.Equals(section, StringComparison.OrdinalIgnoreCase);
+                    inSection = IsSection(line, section);
                     sectionFound |= inSection;
                     continue;
                 }

@@ -35,8 +35,7 @@ namespace VelraVo
                         insertAt = i;
                         break;
                     }
-                    int end = line.IndexOf(']');
-                    if ((end > 0 ? line.Substring(1, end - 1) : line.Substring(1)).Trim().Equals(section, StringComparison.OrdinalIgnoreCase))
+                    if (INIReadHandle.IsSection(line, section))
                     {
                         sectionLine = i;
                     }

@@ -1,5 +1,4 @@
 using System;
-using Microsoft.Win32;
 
 namespace VelraVo
 {
@@ -21,12 +20,12 @@ namespace VelraVo
             OSPlatform = Is64Bit() ? "64" : "32";
         }
 
-        private static object ReadCurrentVersion(string name)
+        /// <summary>
+        /// The value of CurrentVersion, "" when it is missing.
+        /// </summary>
+        private static string ReadCurrentVersion(string name)
         {
-            using (RegistryKey key = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64).OpenSubKey(CurrentVersionKey))
-            {
-                return key == null ? null : key.GetValue(name);
-            }
+            return new ModifyRegistry(64).ReadFromKeyPath(CurrentVersionKey + "\\" + name);
         }
 
         /// <summary>
@@ -35,14 +34,13 @@ namespace VelraVo
         /// </summary>
         public static string GetOSVersionNumber()
         {
-            object major = ReadCurrentVersion("CurrentMajorVersionNumber");
-            object minor = ReadCurrentVersion("CurrentMinorVersionNumber");
-            if (major != null && minor != null)
+            string major = ReadCurrentVersion("CurrentMajorVersionNumber");
+            string minor = ReadCurrentVersion("CurrentMinorVersionNumber");
+            if (!major.Equals("") && !minor.Equals(""))
             {
                 return major + "." + minor;
             }
-            object version = ReadCurrentVersion("CurrentVersion");
-            return version == null ? "" : version.ToString();
+            return ReadCurrentVersion("CurrentVersion");
         }
 
         public static bool Is64Bit()
@@ -52,23 +50,17 @@ namespace VelraVo
 
         public static string GetOSUBR()
         {
-            object ubr = ReadCurrentVersion("UBR");
-            return ubr == null ? "" : ubr.ToString();
+            return ReadCurrentVersion("UBR");
         }
 
         public static string GetOSCurrentBuildNumber()
         {
-            object build = ReadCurrentVersion("CurrentBuildNumber");
-            return build == null ? "" : build.ToString();
+            return ReadCurrentVersion("CurrentBuildNumber");
         }
 
         public static bool IsCloud
         {
-            get
-            {
-                object edition = ReadCurrentVersion("EditionID");
-                return edition != null && edition.ToString().IndexOf("Cloud", StringComparison.OrdinalIgnoreCase) >= 0;
-            }
+            get { return ReadCurrentVersion("EditionID").IndexOf("Cloud", StringComparison.OrdinalIgnoreCase) >= 0; }
         }
     }
 }
