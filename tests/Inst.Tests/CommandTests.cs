@@ -21,7 +21,7 @@ namespace Inst.Tests
             string cmd = Path.Combine(env.Dir, "C:", "Windows", "System32", "cmd.exe");
             Directory.CreateDirectory(Path.GetDirectoryName(cmd));
             File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "cmd.exe"), cmd, true);
-            System.Diagnostics.Process.Start("chmod", "+x \"" + cmd + "\"").WaitForExit();
+            TestEnv.Executable(cmd);
         }
 
         public void Dispose()

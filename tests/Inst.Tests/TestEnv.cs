@@ -62,7 +62,11 @@ namespace Inst.Tests
         /// </summary>
         public string Script(string relativePath, string body)
         {
-            string path = Write(relativePath, "#!/bin/sh\n" + body + "\n");
+            return Executable(Write(relativePath, "#!/bin/sh\n" + body + "\n"));
+        }
+
+        public static string Executable(string path)
+        {
             Process.Start("chmod", "+x \"" + path + "\"").WaitForExit();
             return path;
         }
