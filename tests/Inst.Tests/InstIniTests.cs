@@ -145,12 +145,35 @@ namespace Inst.Tests
             Assert.False(stage.Run_INIStage_Data_Check(IP, SIP));
             Assert.Contains("Install file does not exist!!", CommonFunc.LogMsg);
 
+            // The checks run from the stage folder, not from the install file's folder.
             env.Write(Path.Combine(files, "setup.exe"), "");
             env.Write(Path.Combine(files, "check.exe"), "");
-            Assert.False(stage.Run_INIStage_Data_Check(IP, SIP));
-
             env.Write(Path.Combine(files, "check2.exe"), "");
+            env.Write(Path.Combine("DriverCD", "Audio", "check.exe"), "");
+            Assert.False(stage.Run_INIStage_Data_Check(IP, SIP));
+            Assert.Contains("[Error]MoreCheckIfRun File : " + Path.Combine(stage.InstallDirPath, "check2.exe") + " not exist!!", env.CommonLog);
+
+            env.Write(Path.Combine("DriverCD", "Audio", "check2.exe"), "");
             Assert.True(stage.Run_INIStage_Data_Check(IP, SIP));
+        }
+
+        [Fact]
+        public void HardwareCheckNeedsEveryIdUnderAndAndOneUnderOr()
+        {
+            INIReadHandle ini = Ini(AudioStage);
+            Property_Inst IP = Inst(ini);
+            INIProperty_Stage stage = new INIProperty_Stage(1, ini, IP, new INIProperty_ScdInst(ini, IP));
+            DeviceData device = new DeviceData();
+            device.LoadDeviceList();
+
+            Assert.True(stage.Run_INIStage_HWCheckRun_Exec(device));
+            stage.HWList[0] = "VEN_FFFF";
+            Assert.False(stage.Run_INIStage_HWCheckRun_Exec(device));
+
+            stage.INI_HW_ID_CheckRuleOR = true;
+            Assert.True(stage.Run_INIStage_HWCheckRun_Exec(device));
+            stage.HWList[1] = "VEN_EEEE";
+            Assert.False(stage.Run_INIStage_HWCheckRun_Exec(device));
         }
 
         [Fact]

@@ -51,13 +51,16 @@ namespace Inst.Tests
             Assert.False(VersionCheckFunction.Software_Desktop_Check(key, "1.2.3", ref flag, out error));
             Assert.Equal("This item does not install successfully. No registry information.", error);
 
-            using (new RegistrySeed().Set(@"SOFTWARE\InstTests\App", "DisplayVersion", "01.02.0003"))
+            using (RegistrySeed seed = new RegistrySeed().Set(@"SOFTWARE\InstTests\App", "DisplayVersion", "01.02.0003"))
             {
                 Assert.True(VersionCheckFunction.Software_Desktop_Check(key, "1.2.3", ref flag, out error));
                 Assert.Equal(0, flag);
                 Assert.False(VersionCheckFunction.Software_Desktop_Check(key, "1.2.4", ref flag, out error));
                 Assert.Equal(2, flag);
                 Assert.Equal("Installation information is not correct. Installed : 1.2.3, Item : 1.2.4", error);
+
+                seed.Set(@"SOFTWARE\InstTests\App", "DisplayVersion", "07");
+                Assert.True(VersionCheckFunction.Software_Desktop_Check(key, "7", ref flag, out error));
             }
         }
 

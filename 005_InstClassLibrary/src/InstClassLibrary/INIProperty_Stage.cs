@@ -896,14 +896,14 @@ namespace InstClassLibrary
                 return false;
             }
 
-            // Every AsMoreCheckIfRun program must exist under InstallFilePath. The first one
-            // missing fails the whole check.
+            // Every AsMoreCheckIfRun program must exist under InstallDirPath, where it is run from.
+            // The first one missing fails the whole check.
             foreach (string MCIR in AsMoreCheckIfRunPath)
             {
-                FileInfo file_asre = new FileInfo(Path.Combine(InstallFilePath, MCIR));
+                FileInfo file_asre = new FileInfo(Path.Combine(InstallDirPath, MCIR));
                 if (file_asre.Exists == false)
                 {
-                    Log.Write("INIProperty_Stage", "Run_INIStage_Data_Check", "[Error]MoreCheckIfRun File : " + Path.Combine(Property_Inst.DirPath, MCIR) + " not exist!!");
+                    Log.Write("INIProperty_Stage", "Run_INIStage_Data_Check", "[Error]MoreCheckIfRun File : " + Path.Combine(InstallDirPath, MCIR) + " not exist!!");
                     return false;
                 }
             }
@@ -1005,7 +1005,8 @@ namespace InstClassLibrary
         /// <summary>
         /// With the OR rule, the first hardware ID present passes the check. With the AND rule, the
         /// first missing ID fails it. The result is true when checking is ignored or when no IDs
-        /// were loaded. If the loop ends without an early return, the result is false.
+        /// were loaded. If the loop ends without an early return, every ID was found under AND
+        /// (true) and none under OR (false).
         /// </summary>
         public Boolean Run_INIStage_HWCheckRun_Exec(DeviceData device)
         {
@@ -1024,7 +1025,7 @@ namespace InstClassLibrary
                     DeviceData.Driver_Data _CurData = device.CheckHWIDExistence(HWList[i]);
                     if (_CurData == null && !INI_HW_ID_CheckRuleOR)
                     {
-                        CommonFunc.ShowLogMsg("INIProperty_Stage", "Run_INIStage_HWCheckRun_Exec", "Hardware Checking : " + HWList[i] + " Not Exist. Check Rule AND. Hardware Checking Pass.", false, "");
+                        CommonFunc.ShowLogMsg("INIProperty_Stage", "Run_INIStage_HWCheckRun_Exec", "Hardware Checking : " + HWList[i] + " Not Exist. Check Rule AND. Hardware Checking Fail.", false, "");
                         return false;
                     }
 
@@ -1034,7 +1035,7 @@ namespace InstClassLibrary
                         return true;
                     }
                 }
-                return false;
+                return !INI_HW_ID_CheckRuleOR;
             }
             return true;
         }
