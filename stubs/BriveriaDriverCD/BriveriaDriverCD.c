@@ -4,7 +4,9 @@
  * ITEM_INFO laid out as ItemInfo.cs declares it). The item list comes from the INI file that the
  * environment variable BRIVERIA_DRIVERCD_INI names, in the "Stage N" form that InstClassLibrary's
  * INIProperty_Stage reads, with Catalog for the category; the list's state is kept in a file
- * beside the INI (<ini>.state). Dll_SystemPower only records the request.
+ * beside the INI (<ini>.state). A run that goes on after a reboot lists only what AlleDex's continued
+ * run walks: the items that failed, then the selected items not yet installed. Dll_SystemPower only
+ * records the request.
  */
 #include <stdint.h>
 #include <stdio.h>
@@ -72,6 +74,7 @@ typedef struct {
 
 static ITEM *items;
 static int item_count;
+static int list_count; /* the items the caller sees, the first list_count of items */
 static ENTRY *entries;
 static int entry_count;
 static BOOL is_reboot;
@@ -364,6 +367,36 @@ static void load_state(void)
     fclose(file);
 }
 
+/* 0: failed in the stopped run, 1: selected and not yet installed, 2: installed or not selected. */
+static int continue_rank(const ITEM_INFO *info)
+{
+    if (info->bIsInstalled || !info->bIsSelected) {
+        return 2;
+    }
+    return info->bIsInstallFailed ? 0 : 1;
+}
+
+static int compare_continue(const void *a, const void *b)
+{
+    int rank = continue_rank(&((const ITEM *)a)->info) - continue_rank(&((const ITEM *)b)->info);
+    return rank ? rank : compare_number(a, b);
+}
+
+/*
+ * Main_Page's continued run skips the leading failed rows, then installs the rest: the list holds
+ * the failed items, then those still to install, each in stage order. The others stay behind them,
+ * unlisted, so the state file keeps them.
+ */
+static void order_continued_run(void)
+{
+    qsort(items, item_count, sizeof(ITEM), compare_continue);
+    list_count = 0;
+    for (int i = 0; i < item_count; i++) {
+        items[i].info.ItemIndex = i;
+        list_count += continue_rank(&items[i].info) < 2;
+    }
+}
+
 /* --- entry points ---------------------------------------------------------------------------- */
 
 BOOL Dll_UnInitialize(void)
@@ -372,7 +405,7 @@ BOOL Dll_UnInitialize(void)
     free(entries);
     items = NULL;
     entries = NULL;
-    item_count = entry_count = 0;
+    item_count = list_count = entry_count = 0;
     return 1;
 }
 
@@ -389,6 +422,10 @@ BOOL Dll_Initialize(void)
     load_items(ini_path);
     snprintf(state_path, sizeof state_path, "%s.state", ini_path);
     load_state();
+    list_count = item_count;
+    if (is_continue) {
+        order_continued_run();
+    }
     save_state();
     return item_count > 0;
 }
@@ -405,19 +442,19 @@ BOOL Dll_GetIsReboot(void)
 
 int32_t Dll_GetVectorSize(void)
 {
-    return item_count;
+    return list_count;
 }
 
 void Dll_GetItemInfo(int32_t index, ITEM_INFO *info)
 {
-    if (index >= 0 && index < item_count) {
+    if (index >= 0 && index < list_count) {
         *info = items[index].info;
     }
 }
 
 void Dll_SetCheckBox(int32_t index, BOOL selected)
 {
-    if (index >= 0 && index < item_count) {
+    if (index >= 0 && index < list_count) {
         items[index].info.bIsSelected = selected ? 1 : 0;
         save_state();
     }
@@ -430,7 +467,7 @@ void Dll_SetCheckBox(int32_t index, BOOL selected)
  */
 BOOL Dll_InstallItems(int32_t index)
 {
-    if (index < 0 || index >= item_count) {
+    if (index < 0 || index >= list_count) {
         return 0;
     }
     ITEM *item = &items[index];

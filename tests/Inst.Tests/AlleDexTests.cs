@@ -1,6 +1,8 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Text;
+using System.Text.RegularExpressions;
 using AlleDex;
 using Xunit;
 
@@ -64,16 +66,65 @@ namespace Inst.Tests
             Assert.Equal("-s 7", File.ReadAllText(Path.Combine(env.Dir, "DriverCD", "Audio", "bin", "args.txt")).Trim());
             Assert.True(Item(1).bIsInstalled);
             Assert.True(DLL.Dll_GetIsReboot());
+        }
 
-            // After the reboot the run goes on with the saved state.
+        /// <summary>
+        /// Main_Page's continued run skips the leading failed rows and installs the rest, so after a
+        /// reboot the list holds the failed items, then the selected ones still to install.
+        /// </summary>
+        [Fact]
+        public void ContinuedRunListsTheFailedItemsThenThoseStillToInstall()
+        {
+            string ini = env.Write("Inst.ini", "[ScdInst]\nAsStart64=" + Path.Combine(env.Dir, "DriverCD") + "\n" +
+                "[Stage 1]\nAsName=A\nAsCmd=a.sh\n[Stage 2]\nAsName=B\nAsCmd=b.sh\n[Stage 3]\nAsName=C\nAsCmd=c.sh\nRBTAFTINST=1\n" +
+                "[Stage 4]\nAsName=D\nAsCmd=d.sh\n[Stage 5]\nAsName=E\nAsCmd=e.sh\n");
+            foreach (string name in new[] { "a", "c", "d", "e" })
+            {
+                env.Script(Path.Combine("DriverCD", name.ToUpper(), name + ".sh"), "touch ran");
+            }
+            env.Script(Path.Combine("DriverCD", "B", "b.sh"), "exit 1");
+            Environment.SetEnvironmentVariable("BRIVERIA_DRIVERCD_INI", ini);
+
+            Assert.True(DLL.Dll_Initialize());
+            DLL.Dll_SetCheckBox(4, false);
+            Assert.True(DLL.Dll_InstallItems(0));
+            Assert.False(DLL.Dll_InstallItems(1));
+            Assert.True(DLL.Dll_InstallItems(2));
+            Assert.True(DLL.Dll_GetIsReboot());
+
             Assert.True(DLL.Dll_Initialize());
             Assert.True(DLL.Dll_GetIsContinue());
-            Assert.False(DLL.Dll_GetIsReboot());
-            Assert.True(Item(1).bIsInstalled);
-            Assert.False(Item(1).bIsSelected);
-            Assert.True(Item(0).bIsInstallFailed);
+            Assert.Equal(2, DLL.Dll_GetVectorSize());
+            Assert.Equal(new object[] { 0, 2, true, 1, 4, false }, new object[] { Item(0).ItemIndex, Item(0).ItemNumber, Item(0).bIsInstallFailed, Item(1).ItemIndex, Item(1).ItemNumber, Item(1).bIsInstallFailed });
+            Assert.True(DLL.Dll_InstallItems(1));
+            Assert.True(File.Exists(Path.Combine(env.Dir, "DriverCD", "D", "ran")));
+            Assert.False(DLL.Dll_InstallItems(2));
+
+            // The items left out keep their state for the next start.
             Assert.True(DLL.Dll_Initialize());
             Assert.False(DLL.Dll_GetIsContinue());
+            Assert.Equal(new[] { true, false, true, true, false }, new[] { 0, 1, 2, 3, 4 }.Select(i => Item(i).bIsInstalled));
+            Assert.False(Item(4).bIsSelected);
+        }
+
+        private static string[] Bindings(string xaml)
+        {
+            return Regex.Matches(File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, xaml)), @"\{Binding (\w+)\}").Cast<Match>().Select(m => m.Groups[1].Value).OrderBy(n => n).ToArray();
+        }
+
+        /// <summary>
+        /// The source's property names, by name: Mono has no WPF to load its field types from.
+        /// </summary>
+        private static string[] Properties(string source)
+        {
+            return typeof(DLL).Assembly.GetType(source, true).GetProperties().Select(p => p.Name).OrderBy(n => n).ToArray();
+        }
+
+        [Fact]
+        public void ListRowsAndProgressBarBindEveryValueMainPageSets()
+        {
+            Assert.Equal(Properties("AlleDex.ListVIew_Property_Update.ListVIew_Property_Update"), Bindings("Main_Page.xaml"));
+            Assert.Equal(Properties("AlleDex.Main_Property_Update.Main_Property_Update"), Bindings("main_progressbar.xaml"));
         }
 
         [Fact]
