@@ -59,7 +59,11 @@ namespace AsModelCopy
                     foreach (var modelName in map)
                     {
                         // Each line is taken as a folder name under DirPath, untrimmed; a blank
-                        // line resolves to DirPath itself.
+                        // line names no folder and is passed over, so DirPath itself is kept.
+                        if (string.IsNullOrWhiteSpace(modelName))
+                        {
+                            continue;
+                        }
                         var modelNameDir = new DirectoryInfo(Path.Combine(DirPath, modelName));
                         if (modelNameDir.Exists)
                         {
@@ -128,20 +132,24 @@ namespace AsModelCopy
         public static string ModelName
         {
             // Queried once and cached; with several baseboard rows the last one wins, and a null
-            // Product makes this throw.
+            // Product leaves it null.
             get {
                 // If the query returns no rows this stays null, and every later access runs the
                 // query again.
                 if (_modelName == null)
                 {
-                    var productSearcher = new ManagementObjectSearcher("SELECT Product FROM Win32_BaseBoard");
-                    ManagementObjectCollection productObject = productSearcher.Get();
-                    foreach (ManagementObject obj in productObject)
+                    using (var productSearcher = new ManagementObjectSearcher("SELECT Product FROM Win32_BaseBoard"))
+                    using (ManagementObjectCollection productObject = productSearcher.Get())
                     {
-                        _modelName = obj.Properties["Product"].Value.ToString();
-                        Log.Write("Property_Inst", nameof(ModelName), $@"Set ModelName = {_modelName}");
+                        foreach (ManagementObject obj in productObject)
+                        {
+                            using (obj)
+                            {
+                                _modelName = obj.Properties["Product"].Value?.ToString();
+                                Log.Write("Property_Inst", nameof(ModelName), $@"Set ModelName = {_modelName}");
+                            }
+                        }
                     }
-                    productSearcher.Dispose();
                 }
 
                 return _modelName;
@@ -187,8 +195,8 @@ namespace AsModelCopy
         {
             foreach (var item in list)
             {
-                // Entries are trimmed but the searched string is not.
-                if (item.Trim().Equals(str, StringComparison.OrdinalIgnoreCase))
+                // Entries and the searched string are both trimmed.
+                if (item.Trim().Equals(str?.Trim(), StringComparison.OrdinalIgnoreCase))
                 {
                     return true;
                 }

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 namespace System.Management
 {
-    public class ManagementObject
+    public class ManagementObject : IDisposable
     {
         internal readonly string ClassName;
         internal readonly Dictionary<string, object> Values = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
@@ -49,6 +49,13 @@ namespace System.Management
                 return 0u;
             }
             throw new ManagementException("Invalid method " + methodName + " of " + ClassName);
+        }
+
+        /// <summary>
+        /// An instance holds nothing outside the process to release.
+        /// </summary>
+        public void Dispose()
+        {
         }
     }
 

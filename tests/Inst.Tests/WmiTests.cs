@@ -39,7 +39,7 @@ namespace Inst.Tests
             Assert.Equal("generic", File.ReadAllText(Path.Combine(target, "BRIVERIA_ENU.jpg")));
             Assert.Contains("ByModel.txt does not Exist.", File.ReadAllText(AsModelCopy.Log.LogFilePath, System.Text.Encoding.Unicode));
 
-            env.Write("ByModel.txt", "BOARD-Y\nBOARD-X_BOARD-A\n");
+            env.Write("ByModel.txt", "BOARD-Y\n\nBOARD-X_BOARD-A\n");
             RunAsModelCopy("AsModelCopy.exe", target);
             Assert.Equal("model", File.ReadAllText(Path.Combine(target, "BRIVERIA_ENU.jpg")));
             Assert.False(Directory.Exists(Path.Combine(target, "BOARD-Y")));
