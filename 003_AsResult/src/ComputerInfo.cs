@@ -31,8 +31,6 @@ namespace AsResult
                 }
 
                 sr.Close();
-
-                Console.ReadLine();
             }
         }
     }

@@ -35,8 +35,6 @@ namespace AsResult
                 }
 
                 sr.Close();
-
-                Console.ReadLine();
             }
         }
         private void Install_button_Click(object sender, EventArgs e)

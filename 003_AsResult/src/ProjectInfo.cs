@@ -33,8 +33,6 @@ namespace AsResult
                 }
 
                 sr.Close();
-
-                Console.ReadLine();
             }
         }
 

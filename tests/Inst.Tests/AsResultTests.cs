@@ -15,8 +15,9 @@ namespace Inst.Tests
 
         public AsResultTests()
         {
-            // The panels wait for a line on standard input after reading their files.
-            Console.SetIn(new StringReader(""));
+            // A line on standard input that the panels must leave alone: a read would block the
+            // window while a launching program keeps its input open.
+            Console.SetIn(new StringReader("operator input\n"));
             AsResult.FilePath.LogDir = Path.Combine(env.Dir, "Screen");
             AsResult.FilePath.path = "inst";
         }
@@ -69,6 +70,7 @@ namespace Inst.Tests
             Assert.Equal("CPU" + nl + "CPU" + nl, Text(computer, "ComputerInfo_label"));
             Assert.Equal("Audio" + nl, Text(item, "ItemInfo_label"));
             Assert.Equal("failed" + nl + "failed" + nl, Text(debug, "DebugText_label"));
+            Assert.Equal("operator input", Console.ReadLine());
         }
 
         [Fact]
@@ -82,7 +84,7 @@ namespace Inst.Tests
 
             ItemInfo item = new ItemInfo();
             item.ReadInfo();
-            Assert.StartsWith("[Item 3]APP_Name : Audio Driver", Text(item, "ItemInfo_label"));
+            Assert.StartsWith("[Item 3]" + Environment.NewLine + "APP_Name : Audio Driver", Text(item, "ItemInfo_label"));
         }
     }
 }
