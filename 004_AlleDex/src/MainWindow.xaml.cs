@@ -3,6 +3,7 @@ using System.CodeDom;
 using System.ComponentModel;
 using System.Diagnostics;
 using System.IO;
+using System.Runtime.ExceptionServices;
 using System.Text;
 using System.Threading;
 using System.Windows;
@@ -292,6 +293,9 @@ namespace AlleDex
 
     private void pLoadingPage(object sender, ProgressChangedEventArgs e)
     {
+      // A buffer of its own: pLoading goes on logging into the window's buffer meanwhile.
+      StringBuilder Log = new StringBuilder(1024);
+
       Log.Clear();
       Log.Append("Loading page");
       DLL.Dll_WriteLogFileN(LogPath, Log, null, true);
@@ -316,12 +320,15 @@ namespace AlleDex
         Log.Append("Dll_Initialize Failed");
         DLL.Dll_WriteLogFileN(LogPath, Log, null, true);
 
-        MessageBox.Show((string)this.FindResource("NOTSUITABLE"), (string)this.FindResource("APNAME"), MessageBoxButton.OK, MessageBoxImage.Exclamation, MessageBoxResult.OK);
-        // Shutdown is sent through the Dispatcher because this method runs on the worker thread.
+        // The message and Shutdown are sent through the Dispatcher because this method runs on
+        // the worker thread, and FindResource must run on the window's thread.
         this.Dispatcher.Invoke(new Action(() =>
         {
+          MessageBox.Show((string)this.FindResource("NOTSUITABLE"), (string)this.FindResource("APNAME"), MessageBoxButton.OK, MessageBoxImage.Exclamation, MessageBoxResult.OK);
           System.Windows.Application.Current.Shutdown();
         }));
+        // Tells pMain that initialisation failed.
+        e.Cancel = true;
       }
 
       Log.Clear();
@@ -331,6 +338,17 @@ namespace AlleDex
 
     private void pMain(object sender, RunWorkerCompletedEventArgs e)
     {
+      // A failed Dll_Initialize has already shut the application down; an exception on the
+      // worker goes on to the unhandled exception log. Neither opens the main page.
+      if (e.Cancelled)
+      {
+        return;
+      }
+      if (e.Error != null)
+      {
+        ExceptionDispatchInfo.Capture(e.Error).Throw();
+      }
+
       Log.Clear();
       Log.Append("Main page");
       DLL.Dll_WriteLogFileN(LogPath, Log, null, true);

@@ -248,11 +248,12 @@ namespace AlleDex.Main_Page
 					Progress_Bar.progressBar.Maximum = iSelectItems;
 					main_property_update.Main_ProgressBar_Visibility = Visibility.Visible;
 
-					// Skips leading rows already marked failed, counting them in iFailedItem so
-					// the end test in NextInstallItemWork still lands on the last row. Only a run
-					// of failed rows at the start is skipped. Each row's tag is used as an index
-					// into list.
-					while (list[Convert.ToInt16(listview_property_updates[iItems].ListView_Tag)].bIsInstallFailed)
+					// A continued run skips leading rows already marked failed, which it did not
+					// count, counting them in iFailedItem so the end test in NextInstallItemWork
+					// still lands on the last row; a normal run installs failed rows again. Only a
+					// run of failed rows at the start is skipped. Each row's tag is used as an
+					// index into list.
+					while (IsContinue && list[Convert.ToInt16(listview_property_updates[iItems].ListView_Tag)].bIsInstallFailed)
 					{
 						Log.Clear();
 						Log.Append("Install failed items");
@@ -359,7 +360,7 @@ namespace AlleDex.Main_Page
 					List_View.IsEnabled = true;
 
 					List_View.SelectedIndex = iItems;
-					List_View.ScrollIntoView(iItems);
+					List_View.ScrollIntoView(List_View.Items[iItems]);
 					ListViewItem item = List_View.ItemContainerGenerator.ContainerFromItem(List_View.Items[iItems]) as ListViewItem;
 					if (item != null)
 					{
@@ -476,6 +477,10 @@ namespace AlleDex.Main_Page
 		/// </summary>
 		void InstallItemProgressBar(object sender, ProgressChangedEventArgs e)
 		{
+			// Buffers of its own: the worker goes on logging into the page's buffers meanwhile.
+			StringBuilder Log = new StringBuilder(1024);
+			StringBuilder Function = new StringBuilder(1024);
+
 			Log.Clear();
 			Log.Append("InstallItemProgressBar");
 			Function.Clear();
@@ -804,9 +809,10 @@ namespace AlleDex.Main_Page
 					{
 						for (int i = 0; i < list.Count(); i++)
 						{
-							// A continued run lists every item, selected or not, so that row
-							// positions match what the skip loop and iItems expect.
-							if (IsContinue || list[i].bIsSelected)
+							// The rows are the selected items the click counted, plus, in a
+							// continued run, the failed ones that the skip loop passes over, so
+							// that row positions match what the skip loop and iItems expect.
+							if (list[i].bIsSelected && (IsContinue || !list[i].bIsInstalled))
 							{
 								InsertItem(iListIndex, i);
 								iListIndex += 1;
