@@ -69,7 +69,7 @@ namespace Inst.Tests
             Assert.Equal(new[] { "check.exe", "check2.exe" }, stage.AsMoreCheckIfRunPath);
 
             string info = File.ReadAllText(FilePath.ItemInfoFilePath);
-            Assert.StartsWith("[Item 1]APP_Name : Audio Driver", info);
+            Assert.StartsWith("[Item 1]" + Environment.NewLine + "APP_Name : Audio Driver", info);
             Assert.Contains("FilePath : Setup\\bin FileName : setup.exe FileParam : /s /v", info);
 
             Assert.False(new INIProperty_Stage(2, ini, IP, new INIProperty_ScdInst(ini, IP)).StageExist);

@@ -110,7 +110,7 @@ namespace InstClassLibrary
 
             CommonFunc.ShowLogMsg("INIProperty_Stage", "INIProperty_Stage", "INIProperty_Stage Executing" + Environment.NewLine, false, "");
 
-            File.AppendAllText(FilePath.ItemInfoFilePath, "[Item " + StageNumber + "]");
+            File.AppendAllText(FilePath.ItemInfoFilePath, "[Item " + StageNumber + "]" + Environment.NewLine);
 
             INI_APP_Name = InstINI.IniReadValue("Stage " + StageNumber, "APP_Name");
             File.AppendAllText(FilePath.ItemInfoFilePath, "APP_Name : " + INI_APP_Name + Environment.NewLine);
@@ -189,7 +189,7 @@ namespace InstClassLibrary
                 _srcInstallDirPath = "";
             }
 
-            File.AppendAllText(FilePath.ItemInfoFilePath, "AsName : " + INI_AsName + FileParam + Environment.NewLine);
+            File.AppendAllText(FilePath.ItemInfoFilePath, "AsName : " + INI_AsName + Environment.NewLine);
             File.AppendAllText(FilePath.ItemInfoFilePath, "FilePath : " + _srcInstallDirPath + " FileName : " + FileName + " FileParam : " + FileParam + Environment.NewLine);
             CommonFunc.ShowLogMsg("INIProperty_Stage", "INIProperty_Stage", "AsName : " + INI_AsName + " FilePath : " + _srcInstallDirPath + " FileName : " + FileName + " FileParam : " + FileParam, false, "");
 
@@ -475,7 +475,7 @@ namespace InstClassLibrary
                             HWDateList[i] = new DateTime(int.Parse(dateSplitArray[2]), int.Parse(dateSplitArray[0]), int.Parse(dateSplitArray[1]));
                         }
 
-                        if (!HWDateList[i].Equals(""))
+                        if (!HWDateList[i].Equals(default(DateTime)))
                         {
                             CommonFunc.ShowLogMsg("INIProperty_Stage", "INIProperty_Stage", "HWDateList : " + HWDateList[i], false, "");
                         }

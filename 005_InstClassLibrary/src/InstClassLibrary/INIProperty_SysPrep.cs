@@ -50,10 +50,11 @@ namespace InstClassLibrary
 
             string INI_AsTimeOut = InstINI.IniReadValue("Stage " + StageNumber, "AsTimeOut");
             CommonFunc.ShowLogMsg("INIProperty_SysPrep", "INIProperty_SysPrep", "INI_AsTimeOut : " + INI_AsTimeOut, false, "");
-            // A non-numeric AsTimeOut throws here; zero or negative keeps the default of 10.
-            if (!INI_AsTimeOut.Equals("") && int.Parse(INI_AsTimeOut) > 0)
+            // A non-numeric, zero or negative AsTimeOut keeps the default of 10.
+            int timeOut;
+            if (int.TryParse(INI_AsTimeOut, out timeOut) && timeOut > 0)
             {
-                dwTimeOut = int.Parse(INI_AsTimeOut);       
+                dwTimeOut = timeOut;
             }
 
 

@@ -54,17 +54,18 @@ namespace InstClassLibrary
             _keyPath = IP.KeyPath;
 
             // The 64-bit view is used so that a 32-bit process reads the same key as a 64-bit one.
-            RegistryKey machine64 = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64);   //開啟64位元的機碼
-            machine64 = machine64.OpenSubKey(_keyPath, true);
+            RegistryKey machine64 = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64).OpenSubKey(_keyPath, true);   //開啟64位元的機碼
             if (machine64 == null)
             {
                 CommonFunc.ShowLogMsg("Property_Flow", "ReadStage", _keyPath + " SubKey Null.");
                 // A missing key is created empty and treated as a first run; the flags keep their
                 // defaults.
-                RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64).CreateSubKey(_keyPath);
+                RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64).CreateSubKey(_keyPath).Close();
                 _firstRun = true;
                 return;
-            }else{
+            }
+            using (machine64)
+            {
                 object stage = machine64.GetValue("Stage");
 
                 if (stage == null)
@@ -119,14 +120,16 @@ namespace InstClassLibrary
 
         public bool WriteInstStageKey(string Key, int Value)
         {
-            RegistryKey machine64 = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64);
-            machine64 = machine64.OpenSubKey(_keyPath, true);
+            RegistryKey machine64 = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64).OpenSubKey(_keyPath, true);
             if (machine64 == null)
             {
                 CommonFunc.ShowLogMsg("Property_Flow", "WriteStageKey", _keyPath + " SubKey Null.");
                 return false;
             }
-            machine64.SetValue(Key, Value);
+            using (machine64)
+            {
+                machine64.SetValue(Key, Value);
+            }
             CommonFunc.ShowLogMsg("Property_Flow", "WriteStageKey", _keyPath + " Key : " + Key + " Value : " + Value);
 
             return true;

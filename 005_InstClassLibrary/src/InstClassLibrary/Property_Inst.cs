@@ -72,15 +72,20 @@ namespace InstClassLibrary
             {
                 if (_modelName == null)
                 {
-                    ManagementObjectSearcher baseBoardSearcher = new ManagementObjectSearcher("SELECT Product FROM Win32_BaseBoard");
-                    // When there are several baseboard rows the last one wins; with none,
-                    // ModelName stays null and is queried again next time.
-                    foreach (ManagementObject queryObj in baseBoardSearcher.Get())
+                    // When there are several baseboard rows the last one wins; with none, or with
+                    // no Product, ModelName stays null and is queried again next time.
+                    using (ManagementObjectSearcher baseBoardSearcher = new ManagementObjectSearcher("SELECT Product FROM Win32_BaseBoard"))
+                    using (ManagementObjectCollection baseBoards = baseBoardSearcher.Get())
                     {
-                        _modelName = queryObj.Properties["Product"].Value.ToString();
-                        CommonFunc.ShowLogMsg("Property_Inst", "ModelName", "Set ModelName = " + _modelName);
+                        foreach (ManagementObject queryObj in baseBoards)
+                        {
+                            using (queryObj)
+                            {
+                                _modelName = queryObj.Properties["Product"].Value?.ToString();
+                                CommonFunc.ShowLogMsg("Property_Inst", "ModelName", "Set ModelName = " + _modelName);
+                            }
+                        }
                     }
-                    baseBoardSearcher.Dispose();
                 }
                 return _modelName;
             }
