@@ -22,21 +22,22 @@ namespace VelraVo
             try
             {
                 String query = "SELECT * FROM Win32_QuickFixEngineering";
-                ManagementObjectSearcher searcher = new ManagementObjectSearcher("root\\CIMV2", query);
-                ManagementObjectCollection objs = searcher.Get();
-
-                CommonFunc.ShowLogMsg("InstFunction", "HotfixCheck", "Win32_QuickFixEngineering Count : " + objs.Count, false, "");
-                foreach (ManagementObject result in objs)
+                using (ManagementObjectSearcher searcher = new ManagementObjectSearcher("root\\CIMV2", query))
+                using (ManagementObjectCollection objs = searcher.Get())
                 {
-                    // Some Win32_QuickFixEngineering entries have no HotFixID, so they are skipped
-                    // instead of calling ToString on null.
-                    if (result["HotFixID"] != null)
+                    CommonFunc.ShowLogMsg("InstFunction", "HotfixCheck", "Win32_QuickFixEngineering Count : " + objs.Count, false, "");
+                    foreach (ManagementObject result in objs)
                     {
-                        CommonFunc.ShowLogMsg("InstFunction", "HotfixCheck", "HotFixID : " + result["HotFixID"].ToString(), false, "");
-                        if (result["HotFixID"].ToString().Equals(KBNumber, StringComparison.OrdinalIgnoreCase))
+                        // Some Win32_QuickFixEngineering entries have no HotFixID, so they are skipped
+                        // instead of calling ToString on null.
+                        if (result["HotFixID"] != null)
                         {
-                            CommonFunc.ShowLogMsg("InstFunction", "HotfixCheck", "Hotfix Check Successful Execution", false, "");
-                            return true;
+                            CommonFunc.ShowLogMsg("InstFunction", "HotfixCheck", "HotFixID : " + result["HotFixID"].ToString(), false, "");
+                            if (result["HotFixID"].ToString().Equals(KBNumber, StringComparison.OrdinalIgnoreCase))
+                            {
+                                CommonFunc.ShowLogMsg("InstFunction", "HotfixCheck", "Hotfix Check Successful Execution", false, "");
+                                return true;
+                            }
                         }
                     }
                 }
