@@ -59,15 +59,15 @@ namespace VelraVo
             // Each device becomes a section named by its hardware ID; devices sharing an ID write
             // into the same section and the last one's values remain.
             INIWriteHandle IWH = new INIWriteHandle(INIFilePath);
-            foreach (Driver_Data todd in DeviceDataList)
+            foreach (Driver_Data driver in DeviceDataList)
             {
-                IWH.IniWriteValue(todd.HardWareID, "HardWareID", todd.HardWareID);
+                IWH.IniWriteValue(driver.HardWareID, "HardWareID", driver.HardWareID);
                 // DriverDate is written with the current culture's default format, so the stored
                 // text depends on the machine's regional settings.
-                IWH.IniWriteValue(todd.HardWareID, "DriverDate", todd.DriverDate.ToString());
+                IWH.IniWriteValue(driver.HardWareID, "DriverDate", driver.DriverDate.ToString());
                 // Description and version are skipped when null, so a section can lack those keys.
-                if (todd.Description != null) IWH.IniWriteValue(todd.HardWareID, "DriverDescription", todd.Description);
-                if (todd.DriverVersion != null) IWH.IniWriteValue(todd.HardWareID, "DriverVersion", todd.DriverVersion);
+                if (driver.Description != null) IWH.IniWriteValue(driver.HardWareID, "DriverDescription", driver.Description);
+                if (driver.DriverVersion != null) IWH.IniWriteValue(driver.HardWareID, "DriverVersion", driver.DriverVersion);
             }
         }
 
@@ -76,21 +76,21 @@ namespace VelraVo
         /// </summary>
         public static void EnabledAudio()
         {
-            bool todd = true;
+            bool enabled = true;
             // The same device class GUID and controller name are used for every call. The disable
             // runs first; the enable is attempted only after the disable succeeded, and if the
             // first enable fails it is retried once.
             if (DeviceHelper.SetDeviceEnabled(@"{4d36e97d-e325-11ce-bfc1-08002be10318}", "High Definition Audio Controller", false))
             {
                 CommonFunc.ShowLogMsg("DeviceData", "DeviceData", "DeviceHelper.SetDeviceEnabled({4d36e97d-e325-11ce-bfc1-08002be10318}, High Definition Audio Controller, false) Success.", false);
-                todd = false;
+                enabled = false;
             }
-            if ((!todd) && DeviceHelper.SetDeviceEnabled(@"{4d36e97d-e325-11ce-bfc1-08002be10318}", "High Definition Audio Controller", true))
+            if ((!enabled) && DeviceHelper.SetDeviceEnabled(@"{4d36e97d-e325-11ce-bfc1-08002be10318}", "High Definition Audio Controller", true))
             {
                 CommonFunc.ShowLogMsg("DeviceData", "DeviceData", "DeviceHelper.SetDeviceEnabled({4d36e97d-e325-11ce-bfc1-08002be10318}, High Definition Audio Controller, true) Success.", false);
-                todd = true;
+                enabled = true;
             }
-            if ((!todd) && DeviceHelper.SetDeviceEnabled(@"{4d36e97d-e325-11ce-bfc1-08002be10318}", "High Definition Audio Controller", true))
+            if ((!enabled) && DeviceHelper.SetDeviceEnabled(@"{4d36e97d-e325-11ce-bfc1-08002be10318}", "High Definition Audio Controller", true))
             {
                 CommonFunc.ShowLogMsg("DeviceData", "DeviceData", "DeviceHelper.SetDeviceEnabled({4d36e97d-e325-11ce-bfc1-08002be10318}, High Definition Audio Controller, true) Success.", false);
             }
@@ -112,19 +112,19 @@ namespace VelraVo
             if (!id.Equals(""))
             {
                 CommonFunc.ShowLogMsg("DeviceData", "CheckHWIDExistence", "CheckHWIDExistence Executing. id :　" + id, false);
-                foreach (Driver_Data todd in DeviceDataList)
+                foreach (Driver_Data driver in DeviceDataList)
                 {
-                    if (todd!= null && todd.HardWareID != null && todd.HardWareID.IndexOf(id, StringComparison.OrdinalIgnoreCase) >= 0)
+                    if (driver!= null && driver.HardWareID != null && driver.HardWareID.IndexOf(id, StringComparison.OrdinalIgnoreCase) >= 0)
                     {
-                        if (todd.Description != null)
+                        if (driver.Description != null)
                         {
-                            CommonFunc.ShowLogMsg("DeviceData", "CheckHWIDExistence", "HWID Exist. HardWareID : " + todd.HardWareID + ". Description : " + todd.Description, false);
+                            CommonFunc.ShowLogMsg("DeviceData", "CheckHWIDExistence", "HWID Exist. HardWareID : " + driver.HardWareID + ". Description : " + driver.Description, false);
                         }
                         else
                         {
-                            CommonFunc.ShowLogMsg("DeviceData", "CheckHWIDExistence", "HWID Exist. HardWareID : " + todd.HardWareID, false);
+                            CommonFunc.ShowLogMsg("DeviceData", "CheckHWIDExistence", "HWID Exist. HardWareID : " + driver.HardWareID, false);
                         }
-                        return todd;
+                        return driver;
                     }
                 }
             }
@@ -133,12 +133,12 @@ namespace VelraVo
         /// <summary>
         /// Check the Device driver Digital Signature &  Version & Extension ID.
         /// </summary>
-        /// <param name="duildDate"></param>
+        /// <param name="buildDate"></param>
         /// <param name="version"></param>
-        /// <param name="dardwareIDList"></param>
+        /// <param name="hardwareIDList"></param>
         /// <param name="errorFlag"></param>
         /// <param name="errorString"></param>
-        public bool Driver_CheckDigitalSignature(DateTime[] duildDate, String[] version, String[] dardwareIDList, string DriverExtensionID , ref int errorFlag, out string errorString)
+        public bool Driver_CheckDigitalSignature(DateTime[] buildDate, String[] version, String[] hardwareIDList, string DriverExtensionID , ref int errorFlag, out string errorString)
         {
             CommonFunc.ShowLogMsg("DeviceData", "Driver_CheckDigitalSignature", "Driver Digital Signature Check Executing. ", false);
             errorString = "";
@@ -146,47 +146,46 @@ namespace VelraVo
             DeviceDataList = DeviceHelper.Device_Information();
             // Rebuilt after the clear, so the check always runs against a fresh snapshot of
             // installed devices rather than whatever LoadDeviceList last loaded.
-            foreach (Driver_Data todd in DeviceDataList)
+            foreach (Driver_Data driver in DeviceDataList)
             {
-                if (todd.HardWareID != null && !(todd.HardWareID.Equals("")))
+                if (driver.HardWareID != null && !(driver.HardWareID.Equals("")))
                 {
-                    for (int i = 0; i < dardwareIDList.Length; i++)
+                    for (int i = 0; i < hardwareIDList.Length; i++)
                     {
-                        // The three input arrays are parallel: duildDate[i] and version[i] belong
-                        // to dardwareIDList[i], so duildDate and version must be at least as long
-                        // as dardwareIDList. Matching is a case-insensitive substring test, so
+                        // The three input arrays are parallel: buildDate[i] and version[i] belong
+                        // to hardwareIDList[i], so buildDate and version must be at least as long
+                        // as hardwareIDList. Matching is a case-insensitive substring test, so
                         // "VEN_10EC" matches any installed ID containing it.
-                        if (dardwareIDList[i] != null && !(dardwareIDList[i].Equals("")) && todd.HardWareID.IndexOf(dardwareIDList[i], StringComparison.OrdinalIgnoreCase) >= 0)
+                        if (hardwareIDList[i] != null && !(hardwareIDList[i].Equals("")) && driver.HardWareID.IndexOf(hardwareIDList[i], StringComparison.OrdinalIgnoreCase) >= 0)
                         {
                             // check driver ExtensionID
-                            if (DriverExtensionID.Length.Equals(todd.ExtensionId.Length))
+                            if (DriverExtensionID.Length.Equals(driver.ExtensionId.Length))
                             {
                                 // Equal lengths of zero mean no extension ID is expected and none
                                 // is installed, so the ID comparison is skipped and only date and
                                 // version are checked.
                                 if (DriverExtensionID.Length > 0)
                                 {
-                                    if (!todd.ExtensionId.Equals(DriverExtensionID, StringComparison.OrdinalIgnoreCase))
+                                    if (!driver.ExtensionId.Equals(DriverExtensionID, StringComparison.OrdinalIgnoreCase))
                                     {
-                                        errorString = ("Driver ExtensionID was Checked Fail. Machine Installed : " + todd.ExtensionId + ", Item : " + DriverExtensionID + ".");
+                                        errorString = ("Driver ExtensionID was Checked Fail. Machine Installed : " + driver.ExtensionId + ", Item : " + DriverExtensionID + ".");
                                         errorFlag = 2;
                                         CommonFunc.ShowLogMsg("DeviceData", "Driver_CheckDigitalSignature", " [Fail] " + errorString, false);
                                         continue;
                                     }
-                                    CommonFunc.ShowLogMsg("DeviceData", "Driver_CheckDigitalSignature", " [Pass] Driver ExtensionID was Checked Pass. Machine Installed : " + todd.ExtensionId + ", Item : " + DriverExtensionID + ".", false);
+                                    CommonFunc.ShowLogMsg("DeviceData", "Driver_CheckDigitalSignature", " [Pass] Driver ExtensionID was Checked Pass. Machine Installed : " + driver.ExtensionId + ", Item : " + DriverExtensionID + ".", false);
                                 }
-                                CommonFunc.ShowLogMsg("DeviceData", "Driver_CheckDigitalSignature", " Digital signature information Hardware Id : " + todd.HardWareID, false);
-                                if (todd.DriverVersion != null)
+                                CommonFunc.ShowLogMsg("DeviceData", "Driver_CheckDigitalSignature", " Digital signature information Hardware Id : " + driver.HardWareID, false);
+                                if (driver.DriverVersion != null)
                                 {
-                                    string BuildDate = duildDate[i].ToString();
                                     if (version[i]!= null)
                                     {
-                                        CommonFunc.ShowLogMsg("DeviceData", "Driver_CheckDigitalSignature", " Digital signature information Driver Date : " + todd.DriverDate + "Driver Version : " + todd.DriverVersion, false);
-                                        CommonFunc.ShowLogMsg("DeviceData", "Driver_CheckDigitalSignature", " AP information Driver Date : " + duildDate[i] + "Driver Version : " + version[i], false);
+                                        CommonFunc.ShowLogMsg("DeviceData", "Driver_CheckDigitalSignature", " Digital signature information Driver Date : " + driver.DriverDate + "Driver Version : " + driver.DriverVersion, false);
+                                        CommonFunc.ShowLogMsg("DeviceData", "Driver_CheckDigitalSignature", " AP information Driver Date : " + buildDate[i] + "Driver Version : " + version[i], false);
                                         // Both date and version must match; the first device that
                                         // passes both returns true at once, even if an earlier
                                         // device had set errorFlag and errorString.
-                                        if (todd.DriverDate.Equals(duildDate[i]) && todd.DriverVersion.Equals(version[i], StringComparison.OrdinalIgnoreCase))
+                                        if (driver.DriverDate.Equals(buildDate[i]) && driver.DriverVersion.Equals(version[i], StringComparison.OrdinalIgnoreCase))
                                         {
                                             CommonFunc.ShowLogMsg("DeviceData", "Driver_CheckDigitalSignature", "Driver Check Successful Execution. Version Correct.", false);
                                             return true;
@@ -196,13 +195,13 @@ namespace VelraVo
                                             // When both differ, the version message overwrites the
                                             // date message, so errorString reports only the last
                                             // mismatch found.
-                                            if (!todd.DriverDate.Equals(duildDate[i]))
+                                            if (!driver.DriverDate.Equals(buildDate[i]))
                                             {
-                                                errorString = ("The build Date is different. Installed : " + todd.DriverDate + ", Item : " + duildDate[i] + ".");
+                                                errorString = ("The build Date is different. Installed : " + driver.DriverDate + ", Item : " + buildDate[i] + ".");
                                             }
-                                            if (!todd.DriverVersion.Equals(version[i], StringComparison.OrdinalIgnoreCase))
+                                            if (!driver.DriverVersion.Equals(version[i], StringComparison.OrdinalIgnoreCase))
                                             {
-                                                errorString = ("The version is different. Installed : " + todd.DriverVersion + ", Item : " + version[i] + ".");
+                                                errorString = ("The version is different. Installed : " + driver.DriverVersion + ", Item : " + version[i] + ".");
                                             }
                                             errorFlag = 2;
                                             continue;
@@ -246,17 +245,17 @@ namespace VelraVo
                 // list means every device is already recorded.
                 return null;
             }
-            foreach (Driver_Data todd in DeviceDataList)
+            foreach (Driver_Data driver in DeviceDataList)
             {
                 // A null key asks for the whole section; an empty result means this hardware ID
                 // has no section yet in the file written by WriteDeviceInI.
-                string whatido = IRH.IniReadValue(todd.HardWareID, null);
-                if (whatido == null || whatido.Equals(""))
+                string section = IRH.IniReadValue(driver.HardWareID, null);
+                if (section == null || section.Equals(""))
                 {
-                    CommonFunc.ShowLogMsg("DeviceData", "SearchNewHardwareID", "New HardwareID in Device List : " + todd.HardWareID, false);
+                    CommonFunc.ShowLogMsg("DeviceData", "SearchNewHardwareID", "New HardwareID in Device List : " + driver.HardWareID, false);
                     // Only the hardware ID is copied into the new entry; date, version and
                     // description keep their defaults.
-                    NewHardwareIDList.Add(new Driver_Data(todd.HardWareID));
+                    NewHardwareIDList.Add(new Driver_Data(driver.HardWareID));
                 }
             }
             return NewHardwareIDList;

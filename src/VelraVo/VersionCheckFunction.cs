@@ -65,20 +65,20 @@ namespace VelraVo
 
             // Both the 32-bit and 64-bit registry views are read. A value in the 32-bit view wins
             // when both have one.
-            ModifyRegistry medisy32 = new ModifyRegistry(32);
-            String medisyversionNum32 = medisy32.ReadFromKeyPath(versionRegKey);
+            ModifyRegistry registry32 = new ModifyRegistry(32);
+            String versionNum32 = registry32.ReadFromKeyPath(versionRegKey);
 
-            ModifyRegistry medisy64 = new ModifyRegistry(64);
-            String medisyversionNum64 = medisy64.ReadFromKeyPath(versionRegKey);
-            if (!medisyversionNum32.Equals(""))
+            ModifyRegistry registry64 = new ModifyRegistry(64);
+            String versionNum64 = registry64.ReadFromKeyPath(versionRegKey);
+            if (!versionNum32.Equals(""))
             {
-                installedVersion = medisyversionNum32.ToString();
-                CommonFunc.ShowLogMsg("ZendeTro_Function", "Software_Desktop_Installed_Version", "Installed Version from 32bit : " + medisyversionNum32.ToString(), false, "");
+                installedVersion = versionNum32;
+                CommonFunc.ShowLogMsg("ZendeTro_Function", "Software_Desktop_Installed_Version", "Installed Version from 32bit : " + versionNum32, false, "");
             }
-            else if (!medisyversionNum64.Equals(""))
+            else if (!versionNum64.Equals(""))
             {
-                installedVersion = medisyversionNum64.ToString();
-                CommonFunc.ShowLogMsg("ZendeTro_Function", "Software_Desktop_Installed_Version", "Installed Version from 64bit : " + medisyversionNum64.ToString(), false, "");
+                installedVersion = versionNum64;
+                CommonFunc.ShowLogMsg("ZendeTro_Function", "Software_Desktop_Installed_Version", "Installed Version from 64bit : " + versionNum64, false, "");
             }
             return installedVersion;
         }
