@@ -316,7 +316,7 @@ namespace InstClassLibrary
                 {
                     AsPreCheckPath = tmp_INI_AsPreCheck;
                     File.AppendAllText(FilePath.ItemInfoFilePath, "AsPreCheck : " + tmp_INI_AsPreCheck + Environment.NewLine);
-                    CommonFunc.ShowLogMsg("INIProperty_Stage", "INIProperty_Stage", "INI_AsPreCheck Path : " + AsPreCheckPath ?? "", false, "");
+                    CommonFunc.ShowLogMsg("INIProperty_Stage", "INIProperty_Stage", "INI_AsPreCheck Path : " + AsPreCheckPath, false, "");
                 }
                 else
                 {
@@ -338,7 +338,7 @@ namespace InstClassLibrary
                 {
                     AsPostCheckPath = tmp_INI_AsPostCheck;
                     File.AppendAllText(FilePath.ItemInfoFilePath, "AsPostCheck : " + AsPostCheckPath + Environment.NewLine);
-                    CommonFunc.ShowLogMsg("INIProperty_Stage", "INIProperty_Stage", "AsPostCheck Path : " + AsPostCheckPath ?? "", false, "");
+                    CommonFunc.ShowLogMsg("INIProperty_Stage", "INIProperty_Stage", "AsPostCheck Path : " + AsPostCheckPath, false, "");
 
                 }
                 else

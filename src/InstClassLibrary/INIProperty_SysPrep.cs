@@ -20,8 +20,8 @@ namespace InstClassLibrary
         public INIProperty_SysPrep(INIReadHandle InstINI,Property_Inst IP, int num)
         {
             StageNumber = num;
-            // A null key presumably reads the whole section, so an empty result means the section
-            // itself is absent.
+            // A null key reads the section's key names, so an empty result means the section is
+            // absent or empty.
             if (InstINI.IniReadValue("Stage " + StageNumber, null).Equals(""))
             {
                 CommonFunc.ShowLogMsg("INIProperty_SysPrep", "Run_INIProperty_SysPrep_Check_Exist", "INIProperty_SysPrep Stage : " + StageNumber + " not exist", false, "");

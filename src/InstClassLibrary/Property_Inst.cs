@@ -301,14 +301,14 @@ namespace InstClassLibrary
                             }
                             else if (splitResult2[0].StartsWith("ASHDI"))
                             {
-                                if (splitResult2.Count() >= 2)
+                                if (splitResult2.Length >= 2)
                                 {
                                     _hDILanguageGroup = splitResult2[1];
                                 }
                             }
                             else
                             {
-                                if (splitResult2.Count() >= 2)
+                                if (splitResult2.Length >= 2)
                                 {
                                     _hDILanguageGroup = splitResult2[1];
                                 }
@@ -411,7 +411,7 @@ namespace InstClassLibrary
                 {
                     // The flag is 1 when CustomizeMS.log exists and 0 otherwise, checked once and
                     // then cached.
-                    FileInfo customizeMSFile = new FileInfo(Path.Combine(new string[]{@"C:\Windows\Log\CustomizeMS.log"}));
+                    FileInfo customizeMSFile = new FileInfo(@"C:\Windows\Log\CustomizeMS.log");
                     if (customizeMSFile.Exists)
                     {
                         _customizeMS = 1;
