@@ -22,7 +22,7 @@ namespace AsResult
 
             //---- command line argument --------
             string Title = "inst";
-            string strMessege = "";
+            string strMessage = "";
 
             // Index 0 holds the executable path, so the message is args[1] and the title is
             // args[2].
@@ -32,7 +32,7 @@ namespace AsResult
 
             // With no message, an empty string is shown. With no title, "inst" is used.
             if (args != null && args.Length >= 2)
-                strMessege = args[1];
+                strMessage = args[1];
 
             if (args != null && args.Length >= 3)
                 Title = args[2];
@@ -43,7 +43,7 @@ namespace AsResult
             ProjectInfo_Panel = new ProjectInfo();
             ComputerInfo_Panel = new ComputerInfo();
             ItemInfo_Panel = new ItemInfo();
-            debugP = new DebugPanel(strMessege);
+            debugP = new DebugPanel(strMessage);
 
             ProjectInfo_Panel.Height = 130;
             ProjectInfo_Panel.Location = new Point(0, 0);

@@ -19,7 +19,6 @@ namespace AsResult
         {
             if (File.Exists(FilePath.ComputerInfoFilePath))
             {
-                int i = 0;
                 string line;
 
                 StreamReader sr = new StreamReader(FilePath.ComputerInfoFilePath);
@@ -27,7 +26,6 @@ namespace AsResult
                 while ((line = sr.ReadLine()) != null)
                 {
                     ComputerInfo_label.Text += line + Environment.NewLine;
-                    i++;
                 }
 
                 sr.Close();

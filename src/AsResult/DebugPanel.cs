@@ -23,7 +23,6 @@ namespace AsResult
         {
             if (File.Exists(FilePath.ErrorMessageFilePath))
             {
-                int i = 0;
                 string line;
 
                 StreamReader sr = new StreamReader(FilePath.ErrorMessageFilePath);
@@ -31,7 +30,6 @@ namespace AsResult
                 while ((line = sr.ReadLine()) != null)
                 {
                     DebugText_label.Text += line + Environment.NewLine;
-                    i++;
                 }
 
                 sr.Close();

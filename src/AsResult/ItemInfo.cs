@@ -21,9 +21,9 @@ namespace AsResult
             {
                 string strItems = "";
 
-                string[] streams = File.ReadAllLines(FilePath.ItemInfoFilePath);
+                string[] lines = File.ReadAllLines(FilePath.ItemInfoFilePath);
 
-                foreach (string line in streams)
+                foreach (string line in lines)
                 {
                     strItems += line + Environment.NewLine;
                 }
