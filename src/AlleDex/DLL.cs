@@ -173,11 +173,11 @@ namespace AlleDex
         /// The flag is passed through unchanged. Any failure is swallowed, so the machine may stay
         /// up with no error shown.
         /// </summary>
-        public static void Dll_SystemPower(bool bIsShutdow)
+        public static void Dll_SystemPower(bool bIsShutdown)
         {
             try
             {
-                SystemPower(bIsShutdow);
+                SystemPower(bIsShutdown);
             }
             catch { }
         }

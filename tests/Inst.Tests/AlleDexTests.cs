@@ -123,7 +123,7 @@ namespace Inst.Tests
         [Fact]
         public void ListRowsAndProgressBarBindEveryValueMainPageSets()
         {
-            Assert.Equal(Properties("AlleDex.ListVIew_Property_Update.ListVIew_Property_Update"), Bindings("Main_Page.xaml"));
+            Assert.Equal(Properties("AlleDex.ListView_Property_Update.ListView_Property_Update"), Bindings("Main_Page.xaml"));
             Assert.Equal(Properties("AlleDex.Main_Property_Update.Main_Property_Update"), Bindings("main_progressbar.xaml"));
         }
 

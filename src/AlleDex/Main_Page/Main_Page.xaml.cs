@@ -17,7 +17,7 @@ namespace AlleDex.Main_Page
 	using System.Text;
 	using System;
 
-	using AlleDex.ListVIew_Property_Update;
+	using AlleDex.ListView_Property_Update;
 	using AlleDex.Main_Property_Update;
 
 	/// <summary>
@@ -30,7 +30,7 @@ namespace AlleDex.Main_Page
 		private StringBuilder Function = new StringBuilder(1024);
 
 		Main_Property_Update main_property_update = new Main_Property_Update();
-		ObservableCollection<ListVIew_Property_Update> listview_property_updates = new ObservableCollection<ListVIew_Property_Update>();
+		ObservableCollection<ListView_Property_Update> listview_property_updates = new ObservableCollection<ListView_Property_Update>();
 
 		List<ItemInfo.ITEM_INFO> list = new List<ItemInfo.ITEM_INFO>();
 
@@ -115,15 +115,15 @@ namespace AlleDex.Main_Page
 			// category button is drawn unpressed.
 			Button_Last_State = Button_Unknown_State;
 			Button_State = Button_Unknown_State;
-			Button_Select_Reflesh();
-			Button_Catalog_Reflesh();
+			Button_Select_Refresh();
+			Button_Catalog_Refresh();
 
 			// The list is filled before the second refresh because InsertItemToListView, under
-			// Unknown, sets the Disable flags that the default branch of Button_Select_Reflesh
+			// Unknown, sets the Disable flags that the default branch of Button_Select_Refresh
 			// reads.
 			InsertItemToListView();
 
-			Button_Select_Reflesh();
+			Button_Select_Refresh();
 			Reset_Select_Status();
 
 			// When continuing, the already selected items are installed again without the confirm
@@ -201,8 +201,8 @@ namespace AlleDex.Main_Page
 				// work through, in list order; iItems indexes this rebuilt list from here on.
 				Button_Last_State = Button_State;
 				Button_State = Button_Install_State;
-				Button_Select_Reflesh();
-				Button_Catalog_Reflesh();
+				Button_Select_Refresh();
+				Button_Catalog_Refresh();
 
 				InsertItemToListView();
 
@@ -253,7 +253,7 @@ namespace AlleDex.Main_Page
 					// still lands on the last row; a normal run installs failed rows again. Only a
 					// run of failed rows at the start is skipped. Each row's tag is used as an
 					// index into list.
-					while (IsContinue && list[Convert.ToInt16(listview_property_updates[iItems].ListView_Tag)].bIsInstallFailed)
+					while (IsContinue && list[listview_property_updates[iItems].ListView_Tag].bIsInstallFailed)
 					{
 						Log.Clear();
 						Log.Append("Install failed items");
@@ -268,7 +268,7 @@ namespace AlleDex.Main_Page
 						DLL.Dll_WriteLogFileN(LogPath, Log, Function, true);
 
 						Log.Clear();
-						Log.Append("Name:" + list[Convert.ToInt16(listview_property_updates[iItems].ListView_Tag)].wszDisplayName);
+						Log.Append("Name:" + list[listview_property_updates[iItems].ListView_Tag].wszDisplayName);
 						Function.Clear();
 						Function.Append("Button_Install_Click");
 						DLL.Dll_WriteLogFileN(LogPath, Log, Function, true);
@@ -388,7 +388,7 @@ namespace AlleDex.Main_Page
 			backgroundWorker.ReportProgress(0);
 
 			// The install call blocks this worker thread until the helper returns.
-			bool bFlag = DLL.Dll_InstallItems(Convert.ToInt16(listview_property_updates[iItems].ListView_Tag));
+			bool bFlag = DLL.Dll_InstallItems(listview_property_updates[iItems].ListView_Tag);
 			// The reboot flag is read after every item; when set, the status shows REBOOT whatever
 			// the install result was, and the run stops after this item.
 			IsReboot = DLL.Dll_GetIsReboot();
@@ -462,7 +462,7 @@ namespace AlleDex.Main_Page
 
 					// The desktop image for a failed item is named from its ItemNumber, e.g.
 					// ItemNumber 12 gives "ElriZa_Item_12.jpg".
-					System.Text.StringBuilder lpPath = new StringBuilder("ElriZa_Item_" + list[Convert.ToInt16(listview_property_updates[iItems].ListView_Tag)].ItemNumber + ".jpg");
+					System.Text.StringBuilder lpPath = new StringBuilder("ElriZa_Item_" + list[listview_property_updates[iItems].ListView_Tag].ItemNumber + ".jpg");
 					DLL.Dll_SnapshotDesktop(lpPath);
 				}
 			}
@@ -706,15 +706,15 @@ namespace AlleDex.Main_Page
 		/// </summary>
 		private void InsertItem(int iListIndex, int iListNumber)
 		{
-			SolidColorBrush Grid_Backgroud_Color;
+			SolidColorBrush Grid_Background_Color;
 
 			if (iListIndex % 2 == 0)
 			{
-				Grid_Backgroud_Color = new SolidColorBrush(Color.FromArgb(255, 116, 116, 116));
+				Grid_Background_Color = new SolidColorBrush(Color.FromArgb(255, 116, 116, 116));
 			}
 			else
 			{
-				Grid_Backgroud_Color = new SolidColorBrush(Color.FromArgb(255, 65, 65, 65));
+				Grid_Background_Color = new SolidColorBrush(Color.FromArgb(255, 65, 65, 65));
 			}
 
 			string strStatus = "";
@@ -729,7 +729,7 @@ namespace AlleDex.Main_Page
 				strStatus = FindResource("FAILED").ToString();
 			}
 
-			ListVIew_Property_Update listview_property_update = new ListVIew_Property_Update(list[iListNumber].ItemIndex, list[iListNumber].bIsSelected, list[iListNumber].wszDisplayName, list[iListNumber].wszDisplayVersion, strStatus, Grid_Backgroud_Color);
+			ListView_Property_Update listview_property_update = new ListView_Property_Update(list[iListNumber].ItemIndex, list[iListNumber].bIsSelected, list[iListNumber].wszDisplayName, list[iListNumber].wszDisplayVersion, strStatus, Grid_Background_Color);
 
 			if (list[iListNumber].bIsInstalled)
 			{
@@ -770,7 +770,7 @@ namespace AlleDex.Main_Page
 						Disable_Select_All_Driver = true;
 						Disable_Select_All_Application = true;
 
-						for (int i = 0; i < list.Count(); i++)
+						for (int i = 0; i < list.Count; i++)
 						{
 							if (!list[i].bIsInstalled)
 							{
@@ -791,7 +791,7 @@ namespace AlleDex.Main_Page
 
 						if (listview_property_updates.Count == 0)
 						{
-							for (int i = 0; i < list.Count(); i++)
+							for (int i = 0; i < list.Count; i++)
 							{
 								if (list[i].bIsInstalled)
 								{
@@ -807,7 +807,7 @@ namespace AlleDex.Main_Page
 				// Case #1
 				case Button_Install_State:
 					{
-						for (int i = 0; i < list.Count(); i++)
+						for (int i = 0; i < list.Count; i++)
 						{
 							// The rows are the selected items the click counted, plus, in a
 							// continued run, the failed ones that the skip loop passes over, so
@@ -825,7 +825,7 @@ namespace AlleDex.Main_Page
 				// Case #3
 				case Button_Select_All_State:
 					{
-						for (int i = 0; i < list.Count(); i++)
+						for (int i = 0; i < list.Count; i++)
 						{
 							if (!list[i].bIsInstalled)
 							{
@@ -853,7 +853,7 @@ namespace AlleDex.Main_Page
 
 						if (listview_property_updates.Count == 0)
 						{
-							for (int i = 0; i < list.Count(); i++)
+							for (int i = 0; i < list.Count; i++)
 							{
 								if (list[i].bIsInstalled)
 								{
@@ -884,7 +884,7 @@ namespace AlleDex.Main_Page
 				// Case #4
 				case Button_Driver_Check_State:
 					{
-						for (int i = 0; i < list.Count(); i++)
+						for (int i = 0; i < list.Count; i++)
 						{
 							if ((list[i].wszCatalog == "Driver") && !list[i].bIsInstalled)
 							{
@@ -909,7 +909,7 @@ namespace AlleDex.Main_Page
 
 						if (listview_property_updates.Count == 0)
 						{
-							for (int i = 0; i < list.Count(); i++)
+							for (int i = 0; i < list.Count; i++)
 							{
 								if ((list[i].wszCatalog == "Driver") && list[i].bIsInstalled)
 								{
@@ -938,7 +938,7 @@ namespace AlleDex.Main_Page
 				// Case #5
 				case Button_Driver_State:
 					{
-						for (int i = 0; i < list.Count(); i++)
+						for (int i = 0; i < list.Count; i++)
 						{
 							if ((list[i].wszCatalog == "Driver") && !list[i].bIsInstalled)
 							{
@@ -949,7 +949,7 @@ namespace AlleDex.Main_Page
 
 						if (listview_property_updates.Count == 0)
 						{
-							for (int i = 0; i < list.Count(); i++)
+							for (int i = 0; i < list.Count; i++)
 							{
 								if ((list[i].wszCatalog == "Driver") && list[i].bIsInstalled)
 								{
@@ -965,7 +965,7 @@ namespace AlleDex.Main_Page
 				// Case #6
 				case Button_Application_Check_State:
 					{
-						for (int i = 0; i < list.Count(); i++)
+						for (int i = 0; i < list.Count; i++)
 						{
 							if ((list[i].wszCatalog != "Driver") && !list[i].bIsInstalled)
 							{
@@ -990,7 +990,7 @@ namespace AlleDex.Main_Page
 
 						if (listview_property_updates.Count == 0)
 						{
-							for (int i = 0; i < list.Count(); i++)
+							for (int i = 0; i < list.Count; i++)
 							{
 								if ((list[i].wszCatalog != "Driver") && list[i].bIsInstalled)
 								{
@@ -1019,7 +1019,7 @@ namespace AlleDex.Main_Page
 				// Case #7
 				case Button_Application_State:
 					{
-						for (int i = 0; i < list.Count(); i++)
+						for (int i = 0; i < list.Count; i++)
 						{
 							if ((list[i].wszCatalog != "Driver") && !list[i].bIsInstalled)
 							{
@@ -1030,7 +1030,7 @@ namespace AlleDex.Main_Page
 
 						if (listview_property_updates.Count == 0)
 						{
-							for (int i = 0; i < list.Count(); i++)
+							for (int i = 0; i < list.Count; i++)
 							{
 								if ((list[i].wszCatalog != "Driver") && list[i].bIsInstalled)
 								{
@@ -1046,7 +1046,7 @@ namespace AlleDex.Main_Page
 				// Case #8
 				case Button_Arrow_State:
 					{
-						for (int i = 0; i < list.Count(); i++)
+						for (int i = 0; i < list.Count; i++)
 						{
 							if ((list[i].wszCatalog != "Driver") && !list[i].bIsInstalled)
 							{
@@ -1057,7 +1057,7 @@ namespace AlleDex.Main_Page
 
 						if (listview_property_updates.Count == 0)
 						{
-							for (int i = 0; i < list.Count(); i++)
+							for (int i = 0; i < list.Count; i++)
 							{
 								if ((list[i].wszCatalog != "Driver") && list[i].bIsInstalled)
 								{
@@ -1073,7 +1073,7 @@ namespace AlleDex.Main_Page
 				// Case #9
 				case Button_Multimedia_Entertainment_State:
 					{
-						for (int i = 0; i < list.Count(); i++)
+						for (int i = 0; i < list.Count; i++)
 						{
 							if ((list[i].wszCatalog == "Multimedia") && !list[i].bIsInstalled)
 							{
@@ -1084,7 +1084,7 @@ namespace AlleDex.Main_Page
 
 						if (listview_property_updates.Count == 0)
 						{
-							for (int i = 0; i < list.Count(); i++)
+							for (int i = 0; i < list.Count; i++)
 							{
 								if ((list[i].wszCatalog == "Multimedia") && list[i].bIsInstalled)
 								{
@@ -1100,7 +1100,7 @@ namespace AlleDex.Main_Page
 				// Case #10
 				case Button_System_Tool_State:
 					{
-						for (int i = 0; i < list.Count(); i++)
+						for (int i = 0; i < list.Count; i++)
 						{
 							if ((list[i].wszCatalog == "System tool") && !list[i].bIsInstalled)
 							{
@@ -1111,7 +1111,7 @@ namespace AlleDex.Main_Page
 
 						if (listview_property_updates.Count == 0)
 						{
-							for (int i = 0; i < list.Count(); i++)
+							for (int i = 0; i < list.Count; i++)
 							{
 								if ((list[i].wszCatalog == "System tool") && list[i].bIsInstalled)
 								{
@@ -1127,7 +1127,7 @@ namespace AlleDex.Main_Page
 				// Case #11
 				case Button_Network_State:
 					{
-						for (int i = 0; i < list.Count(); i++)
+						for (int i = 0; i < list.Count; i++)
 						{
 							if ((list[i].wszCatalog == "Network") && !list[i].bIsInstalled)
 							{
@@ -1138,7 +1138,7 @@ namespace AlleDex.Main_Page
 
 						if (listview_property_updates.Count == 0)
 						{
-							for (int i = 0; i < list.Count(); i++)
+							for (int i = 0; i < list.Count; i++)
 							{
 								if ((list[i].wszCatalog == "Network") && list[i].bIsInstalled)
 								{
@@ -1154,7 +1154,7 @@ namespace AlleDex.Main_Page
 				// Case #12
 				case Button_Backup_Restore_State:
 					{
-						for (int i = 0; i < list.Count(); i++)
+						for (int i = 0; i < list.Count; i++)
 						{
 							if ((list[i].wszCatalog == "Backup & Restore") && !list[i].bIsInstalled)
 							{
@@ -1165,7 +1165,7 @@ namespace AlleDex.Main_Page
 
 						if (listview_property_updates.Count == 0)
 						{
-							for (int i = 0; i < list.Count(); i++)
+							for (int i = 0; i < list.Count; i++)
 							{
 								if ((list[i].wszCatalog == "Backup & Restore") && list[i].bIsInstalled)
 								{
@@ -1181,7 +1181,7 @@ namespace AlleDex.Main_Page
 				// Case #13
 				case Button_Safty_Protection_State:
 					{
-						for (int i = 0; i < list.Count(); i++)
+						for (int i = 0; i < list.Count; i++)
 						{
 							if ((list[i].wszCatalog == "Safety & Protection") && !list[i].bIsInstalled)
 							{
@@ -1192,7 +1192,7 @@ namespace AlleDex.Main_Page
 
 						if (listview_property_updates.Count == 0)
 						{
-							for (int i = 0; i < list.Count(); i++)
+							for (int i = 0; i < list.Count; i++)
 							{
 								if ((list[i].wszCatalog == "Safety & Protection") && list[i].bIsInstalled)
 								{
@@ -1208,7 +1208,7 @@ namespace AlleDex.Main_Page
 				// Case #14
 				case Button_Word_Processing_State:
 					{
-						for (int i = 0; i < list.Count(); i++)
+						for (int i = 0; i < list.Count; i++)
 						{
 							if ((list[i].wszCatalog == "Business tool") && !list[i].bIsInstalled)
 							{
@@ -1219,7 +1219,7 @@ namespace AlleDex.Main_Page
 
 						if (listview_property_updates.Count == 0)
 						{
-							for (int i = 0; i < list.Count(); i++)
+							for (int i = 0; i < list.Count; i++)
 							{
 								if ((list[i].wszCatalog == "Business tool") && list[i].bIsInstalled)
 								{
@@ -1240,7 +1240,7 @@ namespace AlleDex.Main_Page
 		/// Toggles and redraws the three select-all buttons for the button just clicked. The
 		/// Unknown state falls to default, which disables the buttons that have nothing to select.
 		/// </summary>
-		void Button_Select_Reflesh()
+		void Button_Select_Refresh()
 		{
 			switch (Button_State)
 			{
@@ -1387,15 +1387,15 @@ namespace AlleDex.Main_Page
 			{
 				if (Select_All_Driver)
 				{
-					ImageBrush select_all_click = new ImageBrush();
-					select_all_click.ImageSource = new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://application:,,,../Images/check_box_click.bmp", UriKind.Absolute));
-					Button_Driver_Check.Background = select_all_click;
+					ImageBrush check_box_click = new ImageBrush();
+					check_box_click.ImageSource = new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://application:,,,../Images/check_box_click.bmp", UriKind.Absolute));
+					Button_Driver_Check.Background = check_box_click;
 				}
 				else
 				{
-					ImageBrush select_all_normal = new ImageBrush();
-					select_all_normal.ImageSource = new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://application:,,,../Images/check_box_normal.bmp", UriKind.Absolute));
-					Button_Driver_Check.Background = select_all_normal;
+					ImageBrush check_box_normal = new ImageBrush();
+					check_box_normal.ImageSource = new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://application:,,,../Images/check_box_normal.bmp", UriKind.Absolute));
+					Button_Driver_Check.Background = check_box_normal;
 				}
 			}
 
@@ -1403,15 +1403,15 @@ namespace AlleDex.Main_Page
 			{
 				if (Select_All_Application)
 				{
-					ImageBrush select_application_click = new ImageBrush();
-					select_application_click.ImageSource = new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://application:,,,../Images/check_box_click.bmp", UriKind.Absolute));
-					Button_Application_Check.Background = select_application_click;
+					ImageBrush check_box_click = new ImageBrush();
+					check_box_click.ImageSource = new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://application:,,,../Images/check_box_click.bmp", UriKind.Absolute));
+					Button_Application_Check.Background = check_box_click;
 				}
 				else
 				{
-					ImageBrush select_application_normal = new ImageBrush();
-					select_application_normal.ImageSource = new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://application:,,,../Images/check_box_normal.bmp", UriKind.Absolute));
-					Button_Application_Check.Background = select_application_normal;
+					ImageBrush check_box_normal = new ImageBrush();
+					check_box_normal.ImageSource = new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://application:,,,../Images/check_box_normal.bmp", UriKind.Absolute));
+					Button_Application_Check.Background = check_box_normal;
 				}
 			}
 		}
@@ -1420,7 +1420,7 @@ namespace AlleDex.Main_Page
 		/// Redraws the category buttons: first returns the previously pressed category to its idle
 		/// look, then draws the new state as pressed.
 		/// </summary>
-		void Button_Catalog_Reflesh()
+		void Button_Catalog_Refresh()
 		{
 			switch (Button_Last_State)
 			{
@@ -1432,15 +1432,15 @@ namespace AlleDex.Main_Page
 						// keeps its pressed image.
 						if (Button_Multimedia_Entertainment.IsMouseOver)
 						{
-							ImageBrush arrow_2 = new ImageBrush();
-							arrow_2.ImageSource = new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://application:,,,../Images/Mult_press.bmp", UriKind.Absolute));
-							Button_Multimedia_Entertainment.Background = arrow_2;
+							ImageBrush mult_press = new ImageBrush();
+							mult_press.ImageSource = new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://application:,,,../Images/Mult_press.bmp", UriKind.Absolute));
+							Button_Multimedia_Entertainment.Background = mult_press;
 						}
 						else
 						{
-							ImageBrush arrow_1 = new ImageBrush();
-							arrow_1.ImageSource = new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://application:,,,../Images/Mult_normal.bmp", UriKind.Absolute));
-							Button_Multimedia_Entertainment.Background = arrow_1;
+							ImageBrush mult_normal = new ImageBrush();
+							mult_normal.ImageSource = new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://application:,,,../Images/Mult_normal.bmp", UriKind.Absolute));
+							Button_Multimedia_Entertainment.Background = mult_normal;
 						}
 					}
 
@@ -1452,15 +1452,15 @@ namespace AlleDex.Main_Page
 
 						if (Button_System_Tool.IsMouseOver)
 						{
-							ImageBrush arrow_2 = new ImageBrush();
-							arrow_2.ImageSource = new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://application:,,,../Images/System_tool_press.bmp", UriKind.Absolute));
-							Button_System_Tool.Background = arrow_2;
+							ImageBrush system_tool_press = new ImageBrush();
+							system_tool_press.ImageSource = new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://application:,,,../Images/System_tool_press.bmp", UriKind.Absolute));
+							Button_System_Tool.Background = system_tool_press;
 						}
 						else
 						{
-							ImageBrush arrow_1 = new ImageBrush();
-							arrow_1.ImageSource = new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://application:,,,../Images/System_tool_normal.bmp", UriKind.Absolute));
-							Button_System_Tool.Background = arrow_1;
+							ImageBrush system_tool_normal = new ImageBrush();
+							system_tool_normal.ImageSource = new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://application:,,,../Images/System_tool_normal.bmp", UriKind.Absolute));
+							Button_System_Tool.Background = system_tool_normal;
 						}
 					}
 
@@ -1472,15 +1472,15 @@ namespace AlleDex.Main_Page
 
 						if (Button_Network.IsMouseOver)
 						{
-							ImageBrush arrow_2 = new ImageBrush();
-							arrow_2.ImageSource = new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://application:,,,../Images/net_press.bmp", UriKind.Absolute));
-							Button_Network.Background = arrow_2;
+							ImageBrush net_press = new ImageBrush();
+							net_press.ImageSource = new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://application:,,,../Images/net_press.bmp", UriKind.Absolute));
+							Button_Network.Background = net_press;
 						}
 						else
 						{
-							ImageBrush arrow_1 = new ImageBrush();
-							arrow_1.ImageSource = new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://application:,,,../Images/net_normal.bmp", UriKind.Absolute));
-							Button_Network.Background = arrow_1;
+							ImageBrush net_normal = new ImageBrush();
+							net_normal.ImageSource = new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://application:,,,../Images/net_normal.bmp", UriKind.Absolute));
+							Button_Network.Background = net_normal;
 						}
 					}
 					
@@ -1492,15 +1492,15 @@ namespace AlleDex.Main_Page
 
 						if (Button_Backup_Restore.IsMouseOver)
 						{
-							ImageBrush arrow_2 = new ImageBrush();
-							arrow_2.ImageSource = new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://application:,,,../Images/Backup_press.bmp", UriKind.Absolute));
-							Button_Backup_Restore.Background = arrow_2;
+							ImageBrush backup_press = new ImageBrush();
+							backup_press.ImageSource = new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://application:,,,../Images/Backup_press.bmp", UriKind.Absolute));
+							Button_Backup_Restore.Background = backup_press;
 						}
 						else
 						{
-							ImageBrush arrow_1 = new ImageBrush();
-							arrow_1.ImageSource = new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://application:,,,../Images/Backup_normal.bmp", UriKind.Absolute));
-							Button_Backup_Restore.Background = arrow_1;
+							ImageBrush backup_normal = new ImageBrush();
+							backup_normal.ImageSource = new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://application:,,,../Images/Backup_normal.bmp", UriKind.Absolute));
+							Button_Backup_Restore.Background = backup_normal;
 						}
 					}
 
@@ -1512,15 +1512,15 @@ namespace AlleDex.Main_Page
 
 						if (Button_Safty_Protection.IsMouseOver)
 						{
-							ImageBrush arrow_2 = new ImageBrush();
-							arrow_2.ImageSource = new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://application:,,,../Images/safety_press.bmp", UriKind.Absolute));
-							Button_Safty_Protection.Background = arrow_2;
+							ImageBrush safety_press = new ImageBrush();
+							safety_press.ImageSource = new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://application:,,,../Images/safety_press.bmp", UriKind.Absolute));
+							Button_Safty_Protection.Background = safety_press;
 						}
 						else
 						{
-							ImageBrush arrow_1 = new ImageBrush();
-							arrow_1.ImageSource = new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://application:,,,../Images/safety_normal.bmp", UriKind.Absolute));
-							Button_Safty_Protection.Background = arrow_1;
+							ImageBrush safety_normal = new ImageBrush();
+							safety_normal.ImageSource = new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://application:,,,../Images/safety_normal.bmp", UriKind.Absolute));
+							Button_Safty_Protection.Background = safety_normal;
 						}
 					}
 
@@ -1532,15 +1532,15 @@ namespace AlleDex.Main_Page
 
 						if (Button_Word_Processing.IsMouseOver)
 						{
-							ImageBrush arrow_2 = new ImageBrush();
-							arrow_2.ImageSource = new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://application:,,,../Images/Word_press.bmp", UriKind.Absolute));
-							Button_Word_Processing.Background = arrow_2;
+							ImageBrush word_press = new ImageBrush();
+							word_press.ImageSource = new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://application:,,,../Images/Word_press.bmp", UriKind.Absolute));
+							Button_Word_Processing.Background = word_press;
 						}
 						else
 						{
-							ImageBrush arrow_1 = new ImageBrush();
-							arrow_1.ImageSource = new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://application:,,,../Images/Word_normal.bmp", UriKind.Absolute));
-							Button_Word_Processing.Background = arrow_1;
+							ImageBrush word_normal = new ImageBrush();
+							word_normal.ImageSource = new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://application:,,,../Images/Word_normal.bmp", UriKind.Absolute));
+							Button_Word_Processing.Background = word_normal;
 						}
 					}
 
@@ -1619,9 +1619,9 @@ namespace AlleDex.Main_Page
 					break;
 
 				case Button_Safty_Protection_State:
-					ImageBrush safty_press = new ImageBrush();
-					safty_press.ImageSource = new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://application:,,,../Images/safety_press.bmp", UriKind.Absolute));
-					Button_Safty_Protection.Background = safty_press;
+					ImageBrush safety_press = new ImageBrush();
+					safety_press.ImageSource = new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://application:,,,../Images/safety_press.bmp", UriKind.Absolute));
+					Button_Safty_Protection.Background = safety_press;
 					Button_Safty_Protection.Foreground = new SolidColorBrush(Color.FromArgb(255, 255, 255, 255));
 					break;
 
@@ -1661,9 +1661,9 @@ namespace AlleDex.Main_Page
 						backup_normal.ImageSource = new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://application:,,,../Images/Backup_normal.bmp", UriKind.Absolute));
 						Button_Backup_Restore.Background = backup_normal;
 
-						ImageBrush safty_normal = new ImageBrush();
-						safty_normal.ImageSource = new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://application:,,,../Images/safety_normal.bmp", UriKind.Absolute));
-						Button_Safty_Protection.Background = safty_normal;
+						ImageBrush safety_normal = new ImageBrush();
+						safety_normal.ImageSource = new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://application:,,,../Images/safety_normal.bmp", UriKind.Absolute));
+						Button_Safty_Protection.Background = safety_normal;
 
 						ImageBrush word_normal = new ImageBrush();
 						word_normal.ImageSource = new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://application:,,,../Images/Word_normal.bmp", UriKind.Absolute));
@@ -1688,7 +1688,7 @@ namespace AlleDex.Main_Page
 			int iSelectNumber = 0;
 			double dlTotalSize = 0;
 
-			for (int i = 0; i < list.Count(); i++)
+			for (int i = 0; i < list.Count; i++)
 			{
 				if (!list[i].bIsSelected && !list[i].bIsInstalled)
 				{
@@ -1704,7 +1704,7 @@ namespace AlleDex.Main_Page
 			}
 
 			// Total Selected & Total Size Status
-			for (int i = 0; i < list.Count(); i++)
+			for (int i = 0; i < list.Count; i++)
 			{
 				// Installed items count here whenever they are selected.
 				if (list[i].bIsSelected)
@@ -1853,8 +1853,8 @@ namespace AlleDex.Main_Page
 			
 			Button_Last_State = Button_State;
 			Button_State = Button_Select_All_State;
-			Button_Select_Reflesh();
-			Button_Catalog_Reflesh();
+			Button_Select_Refresh();
+			Button_Catalog_Refresh();
 
 			InsertItemToListView();
 			
@@ -1869,8 +1869,8 @@ namespace AlleDex.Main_Page
 
 			Button_Last_State = Button_State;
 			Button_State = Button_Driver_Check_State;
-			Button_Select_Reflesh();
-			Button_Catalog_Reflesh();
+			Button_Select_Refresh();
+			Button_Catalog_Refresh();
 
 			InsertItemToListView();
 			
@@ -1885,7 +1885,7 @@ namespace AlleDex.Main_Page
 
 			Button_Last_State = Button_State;
 			Button_State = Button_Driver_State;
-			Button_Catalog_Reflesh();
+			Button_Catalog_Refresh();
 
 			InsertItemToListView();
 		}
@@ -1898,8 +1898,8 @@ namespace AlleDex.Main_Page
 
 			Button_Last_State = Button_State;
 			Button_State = Button_Application_Check_State;
-			Button_Select_Reflesh();
-			Button_Catalog_Reflesh();
+			Button_Select_Refresh();
+			Button_Catalog_Refresh();
 
 			InsertItemToListView();
 			
@@ -1914,7 +1914,7 @@ namespace AlleDex.Main_Page
 
 			Button_Last_State = Button_State;
 			Button_State = Button_Application_State;
-			Button_Catalog_Reflesh();
+			Button_Catalog_Refresh();
 
 			InsertItemToListView();
 		}
@@ -1931,7 +1931,7 @@ namespace AlleDex.Main_Page
 			// Each arrow click flips whether the category buttons are hidden; the list then shows
 			// uninstalled non-driver items.
 			Button_Hidden = !Button_Hidden;
-			Button_Catalog_Reflesh();
+			Button_Catalog_Refresh();
 			InsertItemToListView();
 		}
 
@@ -1943,7 +1943,7 @@ namespace AlleDex.Main_Page
 
 			Button_Last_State = Button_State;
 			Button_State = Button_Multimedia_Entertainment_State;
-			Button_Catalog_Reflesh();
+			Button_Catalog_Refresh();
 
 			InsertItemToListView();
 		}
@@ -1956,7 +1956,7 @@ namespace AlleDex.Main_Page
 
 			Button_Last_State = Button_State;
 			Button_State = Button_System_Tool_State;
-			Button_Catalog_Reflesh();
+			Button_Catalog_Refresh();
 
 			InsertItemToListView();
 		}
@@ -1969,7 +1969,7 @@ namespace AlleDex.Main_Page
 
 			Button_Last_State = Button_State;
 			Button_State = Button_Network_State;
-			Button_Catalog_Reflesh();
+			Button_Catalog_Refresh();
 
 			InsertItemToListView();
 		}
@@ -1982,7 +1982,7 @@ namespace AlleDex.Main_Page
 
 			Button_Last_State = Button_State;
 			Button_State = Button_Backup_Restore_State;
-			Button_Catalog_Reflesh();
+			Button_Catalog_Refresh();
 
 			InsertItemToListView();
 		}
@@ -1995,7 +1995,7 @@ namespace AlleDex.Main_Page
 
 			Button_Last_State = Button_State;
 			Button_State = Button_Safty_Protection_State;
-			Button_Catalog_Reflesh();
+			Button_Catalog_Refresh();
 
 			InsertItemToListView();
 		}
@@ -2008,7 +2008,7 @@ namespace AlleDex.Main_Page
 
 			Button_Last_State = Button_State;
 			Button_State = Button_Word_Processing_State;
-			Button_Catalog_Reflesh();
+			Button_Catalog_Refresh();
 
 			InsertItemToListView();
 		}
@@ -2017,15 +2017,15 @@ namespace AlleDex.Main_Page
 		{
 			if (Button_State == Button_Multimedia_Entertainment_State)
 			{
-				ImageBrush arrow_2_1 = new ImageBrush();
-				arrow_2_1.ImageSource = new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://application:,,,../Images/Mult_press.bmp", UriKind.Absolute));
-				Button_Multimedia_Entertainment.Background = arrow_2_1;
+				ImageBrush mult_press = new ImageBrush();
+				mult_press.ImageSource = new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://application:,,,../Images/Mult_press.bmp", UriKind.Absolute));
+				Button_Multimedia_Entertainment.Background = mult_press;
 			}
 			else
 			{
-				ImageBrush arrow_2_2 = new ImageBrush();
-				arrow_2_2.ImageSource = new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://application:,,,../Images/Mult_hover.bmp", UriKind.Absolute));
-				Button_Multimedia_Entertainment.Background = arrow_2_2;
+				ImageBrush mult_hover = new ImageBrush();
+				mult_hover.ImageSource = new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://application:,,,../Images/Mult_hover.bmp", UriKind.Absolute));
+				Button_Multimedia_Entertainment.Background = mult_hover;
 			}
 		}
 
@@ -2033,15 +2033,15 @@ namespace AlleDex.Main_Page
 		{
 			if (Button_State == Button_Multimedia_Entertainment_State)
 			{
-				ImageBrush arrow_2 = new ImageBrush();
-				arrow_2.ImageSource = new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://application:,,,../Images/Mult_press.bmp", UriKind.Absolute));
-				Button_Multimedia_Entertainment.Background = arrow_2;
+				ImageBrush mult_press = new ImageBrush();
+				mult_press.ImageSource = new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://application:,,,../Images/Mult_press.bmp", UriKind.Absolute));
+				Button_Multimedia_Entertainment.Background = mult_press;
 			}
 			else
 			{
-				ImageBrush arrow_1 = new ImageBrush();
-				arrow_1.ImageSource = new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://application:,,,../Images/Mult_normal.bmp", UriKind.Absolute));
-				Button_Multimedia_Entertainment.Background = arrow_1;
+				ImageBrush mult_normal = new ImageBrush();
+				mult_normal.ImageSource = new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://application:,,,../Images/Mult_normal.bmp", UriKind.Absolute));
+				Button_Multimedia_Entertainment.Background = mult_normal;
 			}
 		}
 
@@ -2049,15 +2049,15 @@ namespace AlleDex.Main_Page
 		{
 			if (Button_State == Button_System_Tool_State)
 			{
-				ImageBrush arrow_2_1 = new ImageBrush();
-				arrow_2_1.ImageSource = new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://application:,,,../Images/System_tool_press.bmp", UriKind.Absolute));
-				Button_System_Tool.Background = arrow_2_1;
+				ImageBrush system_tool_press = new ImageBrush();
+				system_tool_press.ImageSource = new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://application:,,,../Images/System_tool_press.bmp", UriKind.Absolute));
+				Button_System_Tool.Background = system_tool_press;
 			}
 			else
 			{
-				ImageBrush arrow_2_2 = new ImageBrush();
-				arrow_2_2.ImageSource = new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://application:,,,../Images/System_tool_hover.bmp", UriKind.Absolute));
-				Button_System_Tool.Background = arrow_2_2;
+				ImageBrush system_tool_hover = new ImageBrush();
+				system_tool_hover.ImageSource = new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://application:,,,../Images/System_tool_hover.bmp", UriKind.Absolute));
+				Button_System_Tool.Background = system_tool_hover;
 			}
 		}
 
@@ -2065,15 +2065,15 @@ namespace AlleDex.Main_Page
 		{
 			if (Button_State == Button_System_Tool_State)
 			{
-				ImageBrush arrow_2 = new ImageBrush();
-				arrow_2.ImageSource = new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://application:,,,../Images/System_tool_press.bmp", UriKind.Absolute));
-				Button_System_Tool.Background = arrow_2;
+				ImageBrush system_tool_press = new ImageBrush();
+				system_tool_press.ImageSource = new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://application:,,,../Images/System_tool_press.bmp", UriKind.Absolute));
+				Button_System_Tool.Background = system_tool_press;
 			}
 			else
 			{
-				ImageBrush arrow_1 = new ImageBrush();
-				arrow_1.ImageSource = new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://application:,,,../Images/System_tool_normal.bmp", UriKind.Absolute));
-				Button_System_Tool.Background = arrow_1;
+				ImageBrush system_tool_normal = new ImageBrush();
+				system_tool_normal.ImageSource = new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://application:,,,../Images/System_tool_normal.bmp", UriKind.Absolute));
+				Button_System_Tool.Background = system_tool_normal;
 			}
 		}
 
@@ -2081,15 +2081,15 @@ namespace AlleDex.Main_Page
 		{
 			if (Button_State == Button_Network_State)
 			{
-				ImageBrush arrow_2_1 = new ImageBrush();
-				arrow_2_1.ImageSource = new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://application:,,,../Images/net_press.bmp", UriKind.Absolute));
-				Button_Network.Background = arrow_2_1;
+				ImageBrush net_press = new ImageBrush();
+				net_press.ImageSource = new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://application:,,,../Images/net_press.bmp", UriKind.Absolute));
+				Button_Network.Background = net_press;
 			}
 			else
 			{
-				ImageBrush arrow_2_2 = new ImageBrush();
-				arrow_2_2.ImageSource = new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://application:,,,../Images/net_hover.bmp", UriKind.Absolute));
-				Button_Network.Background = arrow_2_2;
+				ImageBrush net_hover = new ImageBrush();
+				net_hover.ImageSource = new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://application:,,,../Images/net_hover.bmp", UriKind.Absolute));
+				Button_Network.Background = net_hover;
 			}
 		}
 
@@ -2097,15 +2097,15 @@ namespace AlleDex.Main_Page
 		{
 			if (Button_State == Button_Network_State)
 			{
-				ImageBrush arrow_2 = new ImageBrush();
-				arrow_2.ImageSource = new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://application:,,,../Images/net_press.bmp", UriKind.Absolute));
-				Button_Network.Background = arrow_2;
+				ImageBrush net_press = new ImageBrush();
+				net_press.ImageSource = new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://application:,,,../Images/net_press.bmp", UriKind.Absolute));
+				Button_Network.Background = net_press;
 			}
 			else
 			{
-				ImageBrush arrow_1 = new ImageBrush();
-				arrow_1.ImageSource = new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://application:,,,../Images/net_normal.bmp", UriKind.Absolute));
-				Button_Network.Background = arrow_1;
+				ImageBrush net_normal = new ImageBrush();
+				net_normal.ImageSource = new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://application:,,,../Images/net_normal.bmp", UriKind.Absolute));
+				Button_Network.Background = net_normal;
 			}
 		}
 
@@ -2113,15 +2113,15 @@ namespace AlleDex.Main_Page
 		{
 			if (Button_State == Button_Backup_Restore_State)
 			{
-				ImageBrush arrow_2_1 = new ImageBrush();
-				arrow_2_1.ImageSource = new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://application:,,,../Images/Backup_press.bmp", UriKind.Absolute));
-				Button_Backup_Restore.Background = arrow_2_1;
+				ImageBrush backup_press = new ImageBrush();
+				backup_press.ImageSource = new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://application:,,,../Images/Backup_press.bmp", UriKind.Absolute));
+				Button_Backup_Restore.Background = backup_press;
 			}
 			else
 			{
-				ImageBrush arrow_2_2 = new ImageBrush();
-				arrow_2_2.ImageSource = new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://application:,,,../Images/Backup_hover.bmp", UriKind.Absolute));
-				Button_Backup_Restore.Background = arrow_2_2;
+				ImageBrush backup_hover = new ImageBrush();
+				backup_hover.ImageSource = new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://application:,,,../Images/Backup_hover.bmp", UriKind.Absolute));
+				Button_Backup_Restore.Background = backup_hover;
 			}
 		}
 
@@ -2129,15 +2129,15 @@ namespace AlleDex.Main_Page
 		{
 			if (Button_State == Button_Backup_Restore_State)
 			{
-				ImageBrush arrow_2 = new ImageBrush();
-				arrow_2.ImageSource = new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://application:,,,../Images/Backup_press.bmp", UriKind.Absolute));
-				Button_Backup_Restore.Background = arrow_2;
+				ImageBrush backup_press = new ImageBrush();
+				backup_press.ImageSource = new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://application:,,,../Images/Backup_press.bmp", UriKind.Absolute));
+				Button_Backup_Restore.Background = backup_press;
 			}
 			else
 			{
-				ImageBrush arrow_1 = new ImageBrush();
-				arrow_1.ImageSource = new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://application:,,,../Images/Backup_normal.bmp", UriKind.Absolute));
-				Button_Backup_Restore.Background = arrow_1;
+				ImageBrush backup_normal = new ImageBrush();
+				backup_normal.ImageSource = new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://application:,,,../Images/Backup_normal.bmp", UriKind.Absolute));
+				Button_Backup_Restore.Background = backup_normal;
 			}
 		}
 
@@ -2145,15 +2145,15 @@ namespace AlleDex.Main_Page
 		{
 			if (Button_State == Button_Safty_Protection_State)
 			{
-				ImageBrush arrow_2_1 = new ImageBrush();
-				arrow_2_1.ImageSource = new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://application:,,,../Images/safety_press.bmp", UriKind.Absolute));
-				Button_Safty_Protection.Background = arrow_2_1;
+				ImageBrush safety_press = new ImageBrush();
+				safety_press.ImageSource = new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://application:,,,../Images/safety_press.bmp", UriKind.Absolute));
+				Button_Safty_Protection.Background = safety_press;
 			}
 			else
 			{
-				ImageBrush arrow_2_2 = new ImageBrush();
-				arrow_2_2.ImageSource = new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://application:,,,../Images/safety_hover.bmp", UriKind.Absolute));
-				Button_Safty_Protection.Background = arrow_2_2;
+				ImageBrush safety_hover = new ImageBrush();
+				safety_hover.ImageSource = new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://application:,,,../Images/safety_hover.bmp", UriKind.Absolute));
+				Button_Safty_Protection.Background = safety_hover;
 			}
 		}
 
@@ -2161,15 +2161,15 @@ namespace AlleDex.Main_Page
 		{
 			if (Button_State == Button_Safty_Protection_State)
 			{
-				ImageBrush arrow_2 = new ImageBrush();
-				arrow_2.ImageSource = new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://application:,,,../Images/safety_press.bmp", UriKind.Absolute));
-				Button_Safty_Protection.Background = arrow_2;
+				ImageBrush safety_press = new ImageBrush();
+				safety_press.ImageSource = new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://application:,,,../Images/safety_press.bmp", UriKind.Absolute));
+				Button_Safty_Protection.Background = safety_press;
 			}
 			else
 			{
-				ImageBrush arrow_1 = new ImageBrush();
-				arrow_1.ImageSource = new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://application:,,,../Images/safety_normal.bmp", UriKind.Absolute));
-				Button_Safty_Protection.Background = arrow_1;
+				ImageBrush safety_normal = new ImageBrush();
+				safety_normal.ImageSource = new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://application:,,,../Images/safety_normal.bmp", UriKind.Absolute));
+				Button_Safty_Protection.Background = safety_normal;
 			}
 		}
 
@@ -2177,15 +2177,15 @@ namespace AlleDex.Main_Page
 		{
 			if (Button_State == Button_Word_Processing_State)
 			{
-				ImageBrush arrow_2_1 = new ImageBrush();
-				arrow_2_1.ImageSource = new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://application:,,,../Images/Word_press.bmp", UriKind.Absolute));
-				Button_Word_Processing.Background = arrow_2_1;
+				ImageBrush word_press = new ImageBrush();
+				word_press.ImageSource = new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://application:,,,../Images/Word_press.bmp", UriKind.Absolute));
+				Button_Word_Processing.Background = word_press;
 			}
 			else
 			{
-				ImageBrush arrow_2_2 = new ImageBrush();
-				arrow_2_2.ImageSource = new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://application:,,,../Images/Word_hover.bmp", UriKind.Absolute));
-				Button_Word_Processing.Background = arrow_2_2;
+				ImageBrush word_hover = new ImageBrush();
+				word_hover.ImageSource = new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://application:,,,../Images/Word_hover.bmp", UriKind.Absolute));
+				Button_Word_Processing.Background = word_hover;
 			}
 		}
 
@@ -2193,15 +2193,15 @@ namespace AlleDex.Main_Page
 		{
 			if (Button_State == Button_Word_Processing_State)
 			{
-				ImageBrush arrow_2 = new ImageBrush();
-				arrow_2.ImageSource = new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://application:,,,../Images/Word_press.bmp", UriKind.Absolute));
-				Button_Word_Processing.Background = arrow_2;
+				ImageBrush word_press = new ImageBrush();
+				word_press.ImageSource = new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://application:,,,../Images/Word_press.bmp", UriKind.Absolute));
+				Button_Word_Processing.Background = word_press;
 			}
 			else
 			{
-				ImageBrush arrow_1 = new ImageBrush();
-				arrow_1.ImageSource = new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://application:,,,../Images/Word_normal.bmp", UriKind.Absolute));
-				Button_Word_Processing.Background = arrow_1;
+				ImageBrush word_normal = new ImageBrush();
+				word_normal.ImageSource = new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://application:,,,../Images/Word_normal.bmp", UriKind.Absolute));
+				Button_Word_Processing.Background = word_normal;
 			}
 		}
 
@@ -2252,16 +2252,16 @@ namespace AlleDex.Main_Page
 				DLL.Dll_SetCheckBox(list[iItem].ItemIndex, list[iItem].bIsSelected);
 			}
 
-			// The CheckBox state makes Button_Select_Reflesh sync select all from the kind flags
-			// and makes Button_Catalog_Reflesh restore the previous state.
+			// The CheckBox state makes Button_Select_Refresh sync select all from the kind flags
+			// and makes Button_Catalog_Refresh restore the previous state.
 			Button_Last_State = Button_State;
 			Button_State = Button_CheckBox_State;
 
-			// Reset_Select_Status must run before Button_Select_Reflesh, which reads the kind
+			// Reset_Select_Status must run before Button_Select_Refresh, which reads the kind
 			// flags it computes.
 			Reset_Select_Status();
-			Button_Select_Reflesh();
-			Button_Catalog_Reflesh();
+			Button_Select_Refresh();
+			Button_Catalog_Refresh();
 		}
 	}
 }

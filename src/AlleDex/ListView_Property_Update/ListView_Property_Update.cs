@@ -2,13 +2,13 @@ using System.ComponentModel;
 using System.Windows;
 using System.Windows.Media;
 
-namespace AlleDex.ListVIew_Property_Update
+namespace AlleDex.ListView_Property_Update
 {
     /// <summary>
     /// Row model bound by the list. Every setter raises PropertyChanged even when the value is
     /// unchanged, so each assignment refreshes its bindings.
     /// </summary>
-    class ListVIew_Property_Update : System.ComponentModel.INotifyPropertyChanged
+    class ListView_Property_Update : System.ComponentModel.INotifyPropertyChanged
     {
         private int listView_Tag;
         private bool listView_IsChecked;
@@ -118,7 +118,7 @@ namespace AlleDex.ListVIew_Property_Update
         /// New rows always start enabled, with the progress bar hidden at 0. Assigning through the
         /// properties raises events, but no handler is attached yet.
         /// </summary>
-        public ListVIew_Property_Update(int listView_Tag, bool listView_IsChecked, string listView_Name, string listView_Version, string listView_Status, Brush listView_Foreground)
+        public ListView_Property_Update(int listView_Tag, bool listView_IsChecked, string listView_Name, string listView_Version, string listView_Status, Brush listView_Foreground)
         {
             ListView_Tag = listView_Tag;
             ListView_IsChecked = listView_IsChecked;
