@@ -29,7 +29,7 @@ namespace TraceLogging
     public sealed class TraceLogger : EventSource
     {
         /// <summary>
-        /// Never assigned in the shown code; callers that want a logger build their own with the
+        /// Never assigned here; callers that want a logger build their own with the
         /// provider and event names they need.
         /// </summary>
         public static TraceLogger Instance;
